@@ -1,0 +1,11 @@
+namespace SYLEMEX.Mobile.Models.ApiRequests
+{
+    /// <summary>
+    /// Log severity, with two levels only.
+    /// </summary>
+    public enum LogLevel
+    {
+        Info,
+        Error
+    }
+}

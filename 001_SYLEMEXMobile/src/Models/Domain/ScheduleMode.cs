@@ -1,0 +1,12 @@
+namespace SYLEMEX.Mobile.Models.Domain
+{
+    /// <summary>
+    /// The state of a schedule.
+    /// </summary>
+    public enum ScheduleMode
+    {
+        Open,
+        Saved,
+        Submitted
+    }
+}

@@ -1,0 +1,16 @@
+#pragma warning disable 1591
+
+namespace SYLEMEX.Mobile.Droid {
+	
+	
+	/// <summary>
+	///  Helper class that provides static fields to retrieve Android resource IDs for use in code.
+	/// </summary>
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
+	public partial class Resource {
+		static Resource() {
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+	}
+}
+#pragma warning restore 1591
