@@ -74,7 +74,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 ToDate = ToDate,
                 MerchandiserId = App.User.Id,
                 JobId = _selectedJob?.OriginalJob?.Id
-            });
+            }, null);
             preliminary.BindingContext = invoicePreview;
 
             await Application.Current.MainPage.Navigation.PushAsync(preliminary);

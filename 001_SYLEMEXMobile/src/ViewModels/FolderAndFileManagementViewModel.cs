@@ -3,7 +3,6 @@ using SYLEMEX.Mobile.Models.ApiResponses.FileManagement;
 using SYLEMEX.Mobile.Resources;
 using SYLEMEX.Mobile.Services.Interface;
 using SYLEMEX.Mobile.Views;
-using SYLEMEX.Mobile.Views.PopupPages;
 using System;
 using System.Collections.Generic;
 using System.Linq;

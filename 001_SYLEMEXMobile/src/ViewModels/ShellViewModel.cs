@@ -1,9 +1,6 @@
-using SYLEMEX.Mobile.Resources.Constants;
-using SYLEMEX.Mobile.Resources.Enums;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using AppResources = SYLEMEX.Mobile.Resources.AppResources;
 
 namespace SYLEMEX.Mobile.ViewModels
 {

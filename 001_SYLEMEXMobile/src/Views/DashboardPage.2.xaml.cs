@@ -4,7 +4,6 @@ using System;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : ContentPage
     {
         /// <summary>
@@ -63,17 +62,6 @@ namespace SYLEMEX.Mobile.Views
                 BorderColor = Color.Black,
                 Content = grid
             };
-        }
-
-        private IMultiValueConverter FindMultiValueConverter(string key)
-        {
-            // Page resources are searched before application resources, so a page-level key of the
-            // same name takes precedence.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value as IMultiValueConverter;
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value as IMultiValueConverter;
-            return null;
         }
     }
 }

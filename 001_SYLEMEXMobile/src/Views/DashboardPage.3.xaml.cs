@@ -17,6 +17,12 @@ namespace SYLEMEX.Mobile.Views
         public DashboardPage()
         {
             InitializeComponent();
+
+            var jobCard = new JobCardTemplate { parentValues = new object[] { this }, root = this };
+            foreach (var dayList in new[] { MondayList, TuesdayList, WednesdayList, ThursdayList, FridayList, SaturdayList, SundayList })
+            {
+                BindableLayout.SetItemTemplate(dayList, new DataTemplate(jobCard.LoadDataTemplate));
+            }
         }
 
         private DataTemplate CreateJobItemTemplate()

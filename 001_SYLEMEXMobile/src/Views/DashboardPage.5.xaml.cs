@@ -9,7 +9,6 @@ using SYLEMEX.Mobile.Helpers;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : ContentPage
     {
         private DataGrid ResourceGrid { get; set; }
@@ -89,27 +88,6 @@ namespace SYLEMEX.Mobile.Views
                 Text = text,
                 FontAttributes = FontAttributes.Bold
             };
-        }
-
-        /// <summary>
-        /// Looks up the page's own resources first, then the application's, so a page-level entry
-        /// with the same key wins.
-        /// </summary>
-        private IMultiValueConverter FindMultiValueConverter(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                // A key that exists but isn't an IMultiValueConverter yields null here and stops
-                // the search; it doesn't fall through to the application resources.
-                return value as IMultiValueConverter;
-            }
-
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-            {
-                return value as IMultiValueConverter;
-            }
-
-            return null;
         }
     }
 }

@@ -1,92 +1,17 @@
 using System;
 using System.Collections.Generic;
 using SYLEMEX.Mobile.Helpers;
-using SYLEMEX.Mobile.ViewModels.Job;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Diagnostics;
 using System.Linq;
-using SYLEMEX.Mobile.Services.Lookup;
 using SYLEMEX.Mobile.Services;
 using SYLEMEX.Mobile.Models;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : ContentPage
     {
-        List<ServiceConfirmHeader> serviceConfimationHeader;
-        List<ServiceConfirmHeader> serviceConfirmedHeader;
-        List<DateTime> latestDates;
-        List<DateTime> earliestDates;
-        public DashboardPage()
-        {
-            // Assigning the view model sets BindingContext, so bindings resolve against this
-            // instance; the loops below read ViewModel.Job from it and need Job and both header
-            // collections non-null.
-            ViewModel = BootstrapService.GetService<JobViewModel>();           
-            serviceConfimationHeader = new List<ServiceConfirmHeader>();
-            serviceConfirmedHeader = new List<ServiceConfirmHeader>();
-            latestDates = new List<DateTime>();
-            earliestDates = new List<DateTime>();
-            Debug.Write("here");
-            InitializeComponent();
-            // Only scopes of work that exist contribute a header; a confirmation without one is
-            // skipped rather than failing.
-            foreach (ServiceConfirmationHeader scf in ViewModel.Job.ServiceConfirmationHeaders)
-            {
-                if(scf.ScopeOfWork != null)
-                {
-                    serviceConfimationHeader.Add(scf.ScopeOfWork.Header);
-                }
-            }
-            foreach (ServiceConfirmationHeader scf in ViewModel.Job.ServiceConfirmedHeaders)
-            {
-                if(scf.ScopeOfWork != null)
-                {
-                    serviceConfirmedHeader.Add(scf.ScopeOfWork.Header);
-                }
-
-            }
-            // Pending and confirmed headers feed the same two lists, so each list mixes both
-            // sources and may hold duplicates; an empty list means no header carried that date.
-            foreach (ServiceConfirmHeader scf in serviceConfimationHeader)
-            {
-                if (scf.LatestDate != null)
-                {
-                    // The cast only runs after the null check, so a header missing a date is left
-                    // out instead of throwing.
-                    latestDates.Add((DateTime)scf.LatestDate);
-                }
-
-                if (scf.EarliestDate != null)
-                {
-                    earliestDates.Add((DateTime)scf.EarliestDate);
-                }
-            }
-            foreach (ServiceConfirmHeader scf in serviceConfirmedHeader)
-            {
-                if (scf.LatestDate != null)
-                {
-                    latestDates.Add((DateTime)scf.LatestDate);
-                }
-
-                if (scf.EarliestDate != null)
-                {
-                    earliestDates.Add((DateTime)scf.EarliestDate);
-                }
-            }
-            Debug.WriteLine("here1" + serviceConfimationHeader.Count);
-
-            Debug.WriteLine("here");
-        }
-
-        public JobViewModel ViewModel
-        {
-            get { return (JobViewModel)BindingContext; }
-            set { BindingContext = value; }
-        }
-
         /// <summary>
         /// A new template is built on each read, and each cell it creates runs CreateJobSummaryCell
         /// once.

@@ -5,7 +5,7 @@ namespace SYLEMEX.Mobile.Views
 {
     public partial class DashboardPage : ContentPage
     {
-        private sealed partial class OrderDataTemplate
+        private sealed partial class JobCardTemplate
         {
             private const string DateTimeConverterKey = "DateTimeConverter";
 

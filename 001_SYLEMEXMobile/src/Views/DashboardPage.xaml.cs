@@ -5,12 +5,10 @@ using Xamarin.Essentials;
 using SYLEMEX.Mobile.ViewModels;
 using SYLEMEX.Mobile.Models;
 using SYLEMEX.Mobile.Converters;
-using SYLEMEX.Mobile.Views.Inspect;
 using Device = Xamarin.Forms.Device;
 using Grid = Xamarin.Forms.Grid;
 using Frame = Xamarin.Forms.Frame;
 using Color = Xamarin.Forms.Color;
-using SYLEMEX.Mobile.Constants;
 using System.Timers;
 
 namespace SYLEMEX.Mobile.Views

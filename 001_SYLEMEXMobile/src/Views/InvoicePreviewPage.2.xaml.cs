@@ -5,19 +5,11 @@ using Xamarin.Forms.Xaml;
 
 using SYLEMEX.Mobile.Services;
 using SYLEMEX.Mobile.ViewModels;
-using SYLEMEX.Mobile.Models.Dtos.Responses;
-using SYLEMEX.Mobile.Views.PopUps;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PreliminaryPreviewPopUp : ContentPage
     {
-        public PreliminaryPreviewPopUp()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate DateEnteredTemplate => CreateDateTemplate("DateEntered");
 
         private DataTemplate HoursTemplate => CreateDecimalTemplate("Hours", false);

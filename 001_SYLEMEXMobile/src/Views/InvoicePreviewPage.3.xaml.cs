@@ -45,6 +45,9 @@ namespace SYLEMEX.Mobile.Views
 
         private sealed partial class HoursCellTemplate
         {
+            internal object[] parentValues;
+            internal PreliminaryPreviewPopUp root;
+
             internal object LoadDataTemplate()
             {
                 var span = new Span();

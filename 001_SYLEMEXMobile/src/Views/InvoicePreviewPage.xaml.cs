@@ -1,6 +1,7 @@
 using SYLEMEX.Mobile.Converters;
 using SYLEMEX.Mobile.ViewModels;
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.DataGrid;
 using Xamarin.Forms.Xaml;
@@ -27,7 +28,7 @@ namespace SYLEMEX.Mobile.Views
             var decimalRoundConverter = new DecimalRoundConverter();
             var customBgProvider = new ScheduleRowBgProvider();
 
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             BindingContext = new InvoicePreviewViewModel();
             Resources.Add("FalseValue", false);
             Resources.Add("TrueValue", true);
@@ -178,8 +179,9 @@ namespace SYLEMEX.Mobile.Views
 
             mainGrid.Children.Add(buttonsGrid);
 
+            var cellParents = new object[] { this };
             var billableGrid = CreateLinesGrid("PreviewInvoiceModels.Billable",
-                LoadBillableCompleteCell, LoadBillableHoursCell, LoadBillableRateCell, LoadBillableAmountCell);
+                DateEnteredTemplate.CreateContent, HoursTemplate.CreateContent, RateTemplate.CreateContent, AmountTemplate.CreateContent);
             Grid.SetRow(billableGrid, 1);
             mainGrid.Children.Add(billableGrid);
 
@@ -189,7 +191,10 @@ namespace SYLEMEX.Mobile.Views
             mainGrid.Children.Add(billableTotalFrame);
 
             var miscellaneousGrid = CreateLinesGrid("PreviewInvoiceModels.Miscellaneous",
-                LoadMiscellaneousCompleteCell, LoadMiscellaneousHoursCell, LoadMiscellaneousRateCell, LoadMiscellaneousAmountCell);
+                DateIssuedTemplate.CreateContent,
+                new HoursCellTemplate { parentValues = cellParents, root = this }.LoadDataTemplate,
+                new RateCellTemplate { parentValues = cellParents, root = this }.LoadDataTemplate,
+                new AmountCellTemplate { parentValues = cellParents, root = this }.LoadDataTemplate);
             Grid.SetRow(miscellaneousGrid, 3);
             mainGrid.Children.Add(miscellaneousGrid);
 
@@ -293,7 +298,7 @@ namespace SYLEMEX.Mobile.Views
             Grid.SetColumn(summaryFrame, 0);
             mainGrid.Children.Add(summaryFrame);
 
-            rootLayout.Children.Add(mainGrid);
+            ((ICollection<View>)rootLayout.Children).Add(mainGrid);
 
             var busyIndicator = new ActivityIndicator
             {
@@ -304,7 +309,7 @@ namespace SYLEMEX.Mobile.Views
             busyIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "IsBusy");
             RelativeLayout.SetXConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Width * 0.4));
             RelativeLayout.SetYConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Height * 0.2));
-            rootLayout.Children.Add(busyIndicator);
+            ((ICollection<View>)rootLayout.Children).Add(busyIndicator);
 
             Content = rootLayout;
         }

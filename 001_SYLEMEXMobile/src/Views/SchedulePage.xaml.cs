@@ -1,6 +1,5 @@
 using System;
 using SYLEMEX.Mobile.Models.Domain;
-using SYLEMEX.Mobile.Views.Popups;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SYLEMEX.Mobile.ViewModels;

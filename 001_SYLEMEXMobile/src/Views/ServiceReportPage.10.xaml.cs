@@ -8,6 +8,9 @@ namespace SYLEMEX.Mobile.Views
     {
         private sealed partial class bt
         {
+            internal object[] parentValues;
+            internal ServiceReportPage root;
+
             /// <summary>
             /// Builds one question cell for the report list. Resources and the page are looked up
             /// at build time, so a key missing from every scope yields a null converter or source

@@ -2,17 +2,27 @@ using SYLEMEX.Mobile.Converters;
 using SYLEMEX.Mobile.ViewModels;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace SYLEMEX.Mobile.Views
 {
     public partial class ServiceReportPage : ContentPage
     {
+        private ServiceReportPage Page;
+        private Grid JobInfo;
+        private Grid DateAndTimeEntry;
+        private Grid Questions;
+        private Expander DeficiencyFormExpander;
+        private Expander SignOffOrderExpander;
+
         /// <summary>
         /// Builds the whole page in code; resources must precede bindings using converters.
         /// </summary>
         private void InitializeComponent()
         {
             Page = this;
+            NameScope.SetNameScope(this, new NameScope());
+            NameScope.GetNameScope(this).RegisterName("Page", this);
 
             Resources = new ResourceDictionary
             {
@@ -25,7 +35,7 @@ namespace SYLEMEX.Mobile.Views
                 { "ImageSourceConverter", new SYLEMEX.Mobile.Converters.ImageSourceConverter() }
             };
 
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             BindingContext = new ServiceReportViewModel();
 
             var mainGrid = new Grid();
@@ -170,7 +180,7 @@ namespace SYLEMEX.Mobile.Views
                 CollapseAnimationLength = 500,
                 BackgroundColor = Color.LightGray,
                 Header = jobHeader,
-                ContentTemplate = new DataTemplate(LoadJobDetailsTemplate)
+                ContentTemplate = CreateScheduleTemplate()
             };
             Grid.SetRow(jobInfoExpander, 0);
             jobInfoGrid.Children.Add(jobInfoExpander);
@@ -318,7 +328,7 @@ namespace SYLEMEX.Mobile.Views
                 CollapseAnimationLength = 500,
                 BackgroundColor = Color.White,
                 Header = photosHeader,
-                ContentTemplate = new DataTemplate(LoadPhotosTemplate)
+                ContentTemplate = new DataTemplate(CreatePictureUploadTemplate)
             };
             Grid.SetRow(photosExpander, 0);
             sectionsGrid.Children.Add(photosExpander);
@@ -359,7 +369,7 @@ namespace SYLEMEX.Mobile.Views
                 CollapseAnimationLength = 500,
                 BackgroundColor = Color.White,
                 Header = deficiencyHeader,
-                ContentTemplate = new DataTemplate(LoadDeficiencyTemplate)
+                ContentTemplate = new DataTemplate(new DeficiencyFormTemplate { parentValues = new object[] { this }, root = this }.LoadDataTemplate)
             };
             deficiencyExpander.SetBinding(IsVisibleProperty, "IsVisibleDeficiencyForm");
             Grid.SetRow(deficiencyExpander, 1);
@@ -402,7 +412,7 @@ namespace SYLEMEX.Mobile.Views
                 CollapseAnimationLength = 500,
                 BackgroundColor = Color.White,
                 Header = signOffHeader,
-                ContentTemplate = new DataTemplate(LoadSignOffOrderTemplate)
+                ContentTemplate = new DataTemplate(CreateSignOffView)
             };
             signOffExpander.SetBinding(IsVisibleProperty, "IsVisibleSignOffOrder");
             Grid.SetRow(signOffExpander, 2);
@@ -424,7 +434,7 @@ namespace SYLEMEX.Mobile.Views
 
             var detailsLayout = new StackLayout { VerticalOptions = LayoutOptions.Start };
             detailsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "ServiceReport.Details");
-            BindableLayout.SetItemTemplate(detailsLayout, new DataTemplate(LoadQuestionItemTemplate));
+            BindableLayout.SetItemTemplate(detailsLayout, new DataTemplate(new bt { parentValues = new object[] { this }, root = this }.LoadDataTemplate));
             Grid.SetRow(detailsLayout, 0);
             questionsGrid.Children.Add(detailsLayout);
 

@@ -11,14 +11,8 @@ using Xamarin.Forms.Xaml;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServiceReportPage : ContentPage
     {
-        public ServiceReportPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the list-entry layout; each call of the factory creates a fresh grid, so no views
         /// are shared between entries.

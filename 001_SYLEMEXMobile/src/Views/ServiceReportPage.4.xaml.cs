@@ -1,6 +1,5 @@
 using System;
 using SYLEMEX.Mobile.ViewModels;
-using SYLEMEX.Mobile.CustomUI;
 using CarouselView.FormsPlugin.Abstractions;
 using Plugin.SimpleAudioPlayer;
 using Xamarin.Forms;
@@ -8,23 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServiceReportPage : ContentPage
     {
-        public ServiceReportPage()
-        {
-            // An exception from InitializeComponent is swallowed, so the page can still appear
-            // with some or all of its XAML content missing.
-            try
-            {
-                InitializeComponent();
-            }catch(Exception e)
-            {
-
-            }
-
-        }
-
         /// <summary>
         /// Builds the picture section in code: a 2x2 grid with the two buttons side by side on the
         /// first row and the gallery across both columns on the second. It is used as a
@@ -63,13 +47,13 @@ namespace SYLEMEX.Mobile.Views
             grid.Children.Add(uploadButton);
 
             // Each image in the bound Images collection becomes one swipeable page, laid out by
-            // CreatePictureItemTemplate.
+            // CreatePictureTemplate.
             var picturesCarousel = new CarouselViewControl
             {
                 HeightRequest = 300,
                 InterPageSpacing = 1,
                 ShowArrows = true,
-                ItemTemplate = new DataTemplate(CreatePictureItemTemplate)
+                ItemTemplate = CreatePictureTemplate()
             };
             Grid.SetColumn(picturesCarousel, 0);
             Grid.SetColumnSpan(picturesCarousel, 2);

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServiceReportPage : ContentPage
     {
         public ServiceReportPage(string serviceReport)
@@ -23,6 +22,9 @@ namespace SYLEMEX.Mobile.Views
 
         private sealed partial class DeficiencyFormTemplate
         {
+            internal object[] parentValues;
+            internal ServiceReportPage root;
+
             /// <summary>
             /// Builds the carousel cell by hand: a two-column grid with the capture and upload
             /// buttons on the first row and the photo carousel spanning both columns below.
@@ -106,6 +108,8 @@ namespace SYLEMEX.Mobile.Views
                 public DeficiencyItemTemplate()
                 {
                 }
+
+                internal object LoadDataTemplate() => root.CreatePictureTemplate().CreateContent();
             }
         }
     }

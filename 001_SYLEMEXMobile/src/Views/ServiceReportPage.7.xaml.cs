@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServiceReportPage : ContentPage
     {
         private DataTemplate CreatePictureTemplate()

@@ -7,14 +7,8 @@ using SYLEMEX.Mobile.ViewModels;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ServiceReportPage : ContentPage
 	{
-		public ServiceReportPage ()
-		{
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one sign-off entry: a 2x2 grid with the two action buttons side by side on top
         /// and the image carousel spanning both columns below. Bindings resolve against the
@@ -58,9 +52,9 @@ namespace SYLEMEX.Mobile.Views
             Grid.SetRow(signOffCarousel, 1);
             signOffCarousel.ShowArrows = true;
             signOffCarousel.SetBinding(CarouselViewControl.ItemsSourceProperty, "SignOffOrder");
-            // Each carousel page is built by CreateSignOffItemView when the template is
+            // Each carousel page is built by CreatePictureTemplate when the template is
             // instantiated.
-            signOffCarousel.ItemTemplate = new DataTemplate(CreateSignOffItemView);
+            signOffCarousel.ItemTemplate = CreatePictureTemplate();
             grid.Children.Add(signOffCarousel);
 
             return grid;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SYLEMEX.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServiceReportPage : ContentPage
     {
 

@@ -5,7 +5,8 @@ namespace SYLEMEX.Mobile.Models.Domain
     /// </summary>
     public enum ScheduleMode
     {
-        Open,
+        Unspecified,
+        PendingServices,
         Saved,
         Submitted
     }

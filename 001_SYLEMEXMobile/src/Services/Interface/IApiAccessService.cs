@@ -4,7 +4,6 @@ using SYLEMEX.Mobile.Models.ApiResponses;
 using SYLEMEX.Mobile.Models.ApiResponses.Schedule;
 using SYLEMEX.Mobile.Models.Common;
 using System.Threading.Tasks;
-using SYLEMEX.Mobile.Models.ApiResponses.Checkin;
 using SYLEMEX.Mobile.Models.Domain;
 using Task = System.Threading.Tasks.Task;
 

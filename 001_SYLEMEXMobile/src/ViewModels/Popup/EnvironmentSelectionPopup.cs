@@ -18,11 +18,12 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
         }
 
         /// <summary>
-        /// Production only closes the popup and leaves App.Mode and the current page as they are.
+        /// Production closes the popup and switches back to the production endpoint.
         /// </summary>
         private async void OnProduction()
         {
             await PopupNavigation.Instance.PopAsync(true);
+            App.Mode = EnvironmentModes.PRODUCTION;
             
         }
         private async void OnDev()

@@ -114,7 +114,7 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
                 HasDateError = false;
                 // Choosing the second option sends no date even if one was picked. Create is used
                 // when no confirmation exists yet, otherwise Update.
-                var response = await ScheduleService.ServiceConfirmation(_schedule.ServiceId, (IsSelectedSecond ? null : SelectedDates), Schedule.ServiceConfirmation == null ? RequestType.Create : RequestType.Update);
+                var response = await ScheduleService.ServiceConfirmation(_schedule.ServiceId, (IsSelectedSecond ? null : SelectedDates), Schedule.ServiceConfirmation == null ? RequestType.Post : RequestType.Put);
                 // Both 201 Created and 200 OK count as success, matching the create and update
                 // paths.
                 if (response.StatusCode == HttpStatusCode.Created || response.StatusCode == HttpStatusCode.OK)

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
 using SYLEMEX.Mobile.ViewModels.Popup;
 using AutoMapper;
-using SYLEMEX.Mobile.Services.Models;
 
 namespace SYLEMEX.Mobile.Views.Popup
 {

@@ -1,0 +1,20 @@
+using SYLEMEX.Mobile.Models.ApiResponses;
+using SYLEMEX.Mobile.Models.ApiResponses.FileManagement;
+using SYLEMEX.Mobile.Models.Common;
+using SYLEMEX.Mobile.Resources;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+
+namespace SYLEMEX.Mobile.Services.Interface
+{
+    public interface IFileManagementService
+    {
+        Task<IEnumerable<File>> GetFilesAsync(int folderId);
+
+        Task<IEnumerable<Folder>> GetFoldersAsync();
+
+        Task<FileResponseObject> DownloadAndOpenFile(int fileId, string name);
+    }
+}

@@ -1,0 +1,12 @@
+using SYLEMEX.Mobile.Service.Interface;
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace SYLEMEX.Mobile.Services.Interface
+{
+    public interface IFileServiceProvider
+    {
+        Task<bool> SaveAndOpenFile(string name, byte[] data);
+    }
+}

@@ -1,0 +1,17 @@
+using SYLEMEX.Mobile.Models.ApiRequests;
+using SYLEMEX.Mobile.Models.Common;
+using System;
+using System.Diagnostics;
+using System.Threading.Tasks;
+
+namespace SYLEMEX.Mobile.Services.Interface
+{
+    public interface ILoggerService
+    {
+        Task LogError(string message);
+
+        Task LogInfo(string message);
+
+        Task LogException(Exception exception, string message = null);
+    }
+}

@@ -1,0 +1,27 @@
+using SYLEMEX.Mobile.Models.ApiResponses;
+using SYLEMEX.Mobile.Models.Common;
+using SYLEMEX.Mobile.Resources;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace SYLEMEX.Mobile.Services.Interface
+{
+    public interface IRequestService
+    {
+        Task<ResponseObject> SendRequest(string uriPart, RequestType requestType = RequestType.Get, object contentObj = null, string errorMessage = null);
+
+        Task<FileResponseObject> DownloadFile(string uriPart, object contentObj = null, string errorMessage = null);
+
+        Task<ResponseObject> UploadImageAsyncV2(string uriPart, Stream image, string fileName);
+
+        Task<ResponseObject> UploadImage(string uriPart, IEnumerable<ImageUploadModel> images);
+    }
+}

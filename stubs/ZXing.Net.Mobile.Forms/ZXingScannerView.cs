@@ -1,0 +1,136 @@
+// Stand-in for the ZXing.Net.Mobile.Forms package, used because NuGet here does not serve it.
+using System.Linq;
+using Xamarin.Forms;
+using ZXing.Mobile;
+
+namespace ZXing.Net.Mobile.Forms
+{
+    /// <summary>
+    /// The camera preview that reads barcodes. The phone's camera is the "Phone.Scan" message: its
+    /// text is the code read. While the view is on screen (its parents reach the application),
+    /// scanning and analyzing, each code read raises OnScanResult.
+    /// </summary>
+    public class ZXingScannerView : View
+    {
+        public delegate void ScanResultDelegate(Result result);
+
+        public static readonly BindableProperty IsScanningProperty = BindableProperty.Create(
+            nameof(IsScanning), typeof(bool), typeof(ZXingScannerView), false);
+
+        public static readonly BindableProperty IsAnalyzingProperty = BindableProperty.Create(
+            nameof(IsAnalyzing), typeof(bool), typeof(ZXingScannerView), true);
+
+        public static readonly BindableProperty OptionsProperty = BindableProperty.Create(
+            nameof(Options), typeof(MobileBarcodeScanningOptions), typeof(ZXingScannerView), null);
+
+        private bool _isTorchOn;
+
+        public ZXingScannerView()
+        {
+            MessagingCenter.Subscribe<object, string>(this, "Phone.Scan", OnCodeRead);
+        }
+
+        public event ScanResultDelegate OnScanResult;
+
+        public bool IsScanning
+        {
+            get => (bool)GetValue(IsScanningProperty);
+            set => SetValue(IsScanningProperty, value);
+        }
+
+        public bool IsAnalyzing
+        {
+            get => (bool)GetValue(IsAnalyzingProperty);
+            set => SetValue(IsAnalyzingProperty, value);
+        }
+
+        public MobileBarcodeScanningOptions Options
+        {
+            get => (MobileBarcodeScanningOptions)GetValue(OptionsProperty);
+            set => SetValue(OptionsProperty, value);
+        }
+
+        /// <summary>Focuses the camera; the stand-in camera is always in focus.</summary>
+        public void AutoFocus()
+        {
+        }
+
+        public void ToggleTorch()
+        {
+            _isTorchOn = !_isTorchOn;
+        }
+
+        private void OnCodeRead(object sender, string code)
+        {
+            if (!IsScanning || !IsAnalyzing || string.IsNullOrEmpty(code) || !IsOnScreen())
+            {
+                return;
+            }
+
+            // The stand-in camera reads text only, so the symbology is told from the code's shape;
+            // when the scanner looks for other formats, the code is taken to be printed in the
+            // first of them.
+            var format = GuessFormat(code);
+            var wanted = Options?.PossibleFormats;
+            if (wanted != null && wanted.Count > 0 && !wanted.Contains(format))
+            {
+                format = wanted[0];
+            }
+
+            OnScanResult?.Invoke(new Result(code, null, null, format));
+        }
+
+        private bool IsOnScreen()
+        {
+            Element element = this;
+            while (element.Parent != null)
+            {
+                element = element.Parent;
+            }
+
+            return element is Application;
+        }
+
+        private static BarcodeFormat GuessFormat(string code)
+        {
+            if (code.All(char.IsDigit))
+            {
+                switch (code.Length)
+                {
+                    case 8:
+                        return BarcodeFormat.EAN_8;
+                    case 12:
+                        return BarcodeFormat.UPC_A;
+                    case 13:
+                        return BarcodeFormat.EAN_13;
+                }
+            }
+
+            return BarcodeFormat.CODE_128;
+        }
+    }
+
+    /// <summary>The text shown over the camera preview.</summary>
+    public class ZXingDefaultOverlay : Grid
+    {
+        public static readonly BindableProperty BottomTextProperty = BindableProperty.Create(
+            nameof(BottomText), typeof(string), typeof(ZXingDefaultOverlay), string.Empty);
+
+        public ZXingDefaultOverlay()
+        {
+            var bottomLabel = new Label
+            {
+                VerticalOptions = LayoutOptions.End,
+                HorizontalTextAlignment = TextAlignment.Center
+            };
+            bottomLabel.SetBinding(Label.TextProperty, new Binding(nameof(BottomText), source: this));
+            Children.Add(bottomLabel);
+        }
+
+        public string BottomText
+        {
+            get => (string)GetValue(BottomTextProperty);
+            set => SetValue(BottomTextProperty, value);
+        }
+    }
+}
