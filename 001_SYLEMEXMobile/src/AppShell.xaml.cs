@@ -1,6 +1,7 @@
 using SYLEMEX.Mobile.ViewModels;
 using SYLEMEX.Mobile.Views;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace SYLEMEX.Mobile
@@ -20,6 +21,9 @@ namespace SYLEMEX.Mobile
             // The "//" prefix makes an absolute route, replacing the shell stack with the
             // LoginPage tab.
             await Shell.Current.GoToAsync("//LoginPage");
+            // The stored session is cleared so that the next start shows the login page again.
+            await SecureStorage.SetAsync("Token", string.Empty);
+            await SecureStorage.SetAsync("RefreshToken", string.Empty);
         }
     }
 }

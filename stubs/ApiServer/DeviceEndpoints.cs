@@ -6,9 +6,10 @@ public static class DeviceEndpoints
 {
     public static void Map(RouteGroupBuilder open, RouteGroupBuilder secured)
     {
-        open.MapPost("logs", async (HttpContext ctx) =>
+        open.MapPost("logs", async (HttpContext ctx, Store store) =>
         {
             var log = await Http.RequiredBody<JsonElement?>(ctx);
+            store.Logs.Add(log.Value.Clone());
             var level = Text(log, "Level") switch { "0" => "Info", "1" => "Error", var other => other };
             var exception = log.Value.TryGetProperty("Exception", out var ex) && ex.ValueKind == JsonValueKind.Object
                 ? $" [{Text(ex, "ClassName")}: {Text(ex, "Message")}]"

@@ -344,6 +344,8 @@ public sealed class Store
     public Dictionary<string, RefreshGrant> RefreshTokens { get; } = new();
     [JsonIgnore]
     public Dictionary<int, JsonElement> DeviceInfos { get; } = new();
+    [JsonIgnore]
+    public List<JsonElement> Logs { get; } = new();
 
     public static Store Load(string seedPath, DateTime today)
     {

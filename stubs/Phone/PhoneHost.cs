@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Rg.Plugins.Popup.Services;
@@ -20,9 +19,6 @@ namespace Phone
 {
     public class PhoneHost
     {
-        private static readonly BindablePropertyKey IsFocusedPropertyKey = (BindablePropertyKey)typeof(VisualElement)
-            .GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
         private readonly object _gate = new object();
         private readonly List<object> _dialogs = new List<object>();
         private readonly List<string> _notices = new List<string>();
@@ -55,6 +51,7 @@ namespace Phone
             while (PopupNavigation.Instance.PopupStack.Count > 0)
                 PopupNavigation.Instance.PopAsync(false).Wait();
 
+            _ = Plugin.Media.CrossMedia.Current;
             App = new App();
             Application.SetCurrentApplication(App);
             App.MainPage.IsPlatformEnabled = true;
@@ -161,7 +158,7 @@ namespace Phone
             {
                 Thread.Sleep(50);
                 var now = Screen();
-                if (now != last)
+                if (now != last || now.Contains("...busy"))
                 {
                     last = now;
                     stableSince = watch.Elapsed;
@@ -264,7 +261,7 @@ namespace Phone
             {
                 var dialog = _dialogs.FirstOrDefault();
                 if (dialog is AlertArguments alert)
-                    text.AppendLine($"** alert: {alert.Title} | {alert.Message} | [{alert.Accept}]" + (alert.Cancel == null ? "" : $" [{alert.Cancel}]"));
+                    text.AppendLine($"** alert: {alert.Title} | {alert.Message} | " + string.Join(" ", new[] { alert.Accept, alert.Cancel }.Where(b => b != null).Select(b => $"[{b}]")));
                 else if (dialog is ActionSheetArguments sheet)
                     text.AppendLine($"** sheet: {sheet.Title} | " + string.Join(" ", new[] { sheet.Cancel, sheet.Destruction }.Concat(sheet.Buttons ?? Enumerable.Empty<string>()).Where(b => b != null).Select(b => $"[{b}]")));
                 _targets.Clear();
@@ -308,6 +305,23 @@ namespace Phone
                 row.Targets.Add(new Target(row.Text, element));
                 row.Targets.AddRange(leaves.SelectMany(l => l.Targets));
                 lines.Add(row);
+                return;
+            }
+
+            if (element is Grid grid && grid.Children.All(c => Leaf(c) != null || !c.IsVisible || c is Image))
+            {
+                foreach (var cells in grid.Children.Where(c => c.IsVisible).GroupBy(Grid.GetRow).OrderBy(g => g.Key))
+                {
+                    var leaves = new List<Line>();
+                    foreach (var cell in cells.OrderBy(Grid.GetColumn))
+                        Render(cell, leaves);
+                    if (leaves.Count == 0)
+                        continue;
+                    var row = new Line { Text = string.Join(" ", leaves.Select(l => l.Text)) };
+                    row.Targets.AddRange(leaves.SelectMany(l => l.Targets));
+                    lines.Add(row);
+                }
+                LabelInputs(lines);
                 return;
             }
 
@@ -462,7 +476,7 @@ namespace Phone
             var targets = Targets().Where(filter ?? (_ => true)).ToList();
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
             return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before) || Same(t.After))
-                ?? targets.FirstOrDefault(t => t.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+                ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
         }
 
         private string Tap(string text)
@@ -541,9 +555,9 @@ namespace Phone
             if (target == null)
                 return $"no field '{field}'";
             var input = (InputView)target.Element;
-            ((IElementController)input).SetValueFromRenderer(IsFocusedPropertyKey, true);
+            ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             input.Text = value;
-            ((IElementController)input).SetValueFromRenderer(IsFocusedPropertyKey, false);
+            ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
             (input as Entry)?.SendCompleted();
             return null;
         }

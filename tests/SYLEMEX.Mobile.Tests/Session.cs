@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using ApiServer;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Phone;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -23,6 +24,8 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         public string DataDirectory { get; }
+
+        public Store Store => _server.Services.GetRequiredService<Store>();
 
         public PhoneHost Phone { get; } = new PhoneHost();
 

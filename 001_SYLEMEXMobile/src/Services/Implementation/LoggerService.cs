@@ -3,6 +3,7 @@ using SYLEMEX.Mobile.Models.Common;
 using SYLEMEX.Mobile.Services.Interface;
 using System;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -11,6 +12,9 @@ namespace SYLEMEX.Mobile.Services.Implementation
     public class LoggerService : ILoggerService
     {
         private IRequestService RequestService => DependencyService.Get<IRequestService>();
+
+        // Set while a log is being posted, so that a failing post does not post another log.
+        private static readonly AsyncLocal<bool> Posting = new AsyncLocal<bool>();
 
         /// <summary>
         /// Frame 1 is the public Log method that called this, not the code that called the logger,
@@ -24,10 +28,14 @@ namespace SYLEMEX.Mobile.Services.Implementation
             log.Class = method.DeclaringType?.FullName;
             log.Method = method.Name;
 
+            if (Posting.Value)
+                return;
+
             // The post is fire-and-forget: it is not awaited, so callers never wait on or see
             // logging failures.
             Task.Run(() =>
             {
+                Posting.Value = true;
                 RequestService.SendRequest("logs", RequestType.Post, log);
             });
 
