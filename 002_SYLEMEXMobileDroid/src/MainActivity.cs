@@ -1,4 +1,3 @@
-using Android;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -28,20 +27,6 @@ namespace SYLEMEX.Mobile.Droid
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            // From Android 13 the storage permissions are refused without asking. The app writes
-            // only to its own folder and gets photos through the picker, which need neither, so
-            // the refusal is passed on as a grant.
-            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
-            {
-                for (int i = 0; i < permissions.Length; i++)
-                {
-                    if (permissions[i] == Manifest.Permission.ReadExternalStorage || permissions[i] == Manifest.Permission.WriteExternalStorage)
-                    {
-                        grantResults[i] = Permission.Granted;
-                    }
-                }
-            }
-
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
