@@ -158,7 +158,7 @@ namespace Phone
             {
                 Thread.Sleep(50);
                 var now = Screen();
-                if (now != last || now.Contains("...busy"))
+                if (now != last || now.Contains("...busy") && !now.Contains("\n** "))
                 {
                     last = now;
                     stableSince = watch.Elapsed;
@@ -473,7 +473,11 @@ namespace Phone
 
         private Target Find(string text, Func<Target, bool> filter = null)
         {
-            var targets = Targets().Where(filter ?? (_ => true)).ToList();
+            // "<text> @ <row>": the first <text> at or after the first target showing <row>.
+            var at = text.LastIndexOf(" @ ", StringComparison.Ordinal);
+            var row = at < 0 ? string.Empty : text.Substring(at + 3).Trim();
+            text = at < 0 ? text : text.Substring(0, at).Trim();
+            var targets = Targets().SkipWhile(t => t.Text.IndexOf(row, StringComparison.OrdinalIgnoreCase) < 0).Where(filter ?? (_ => true)).ToList();
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
             return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before) || Same(t.After))
                 ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));

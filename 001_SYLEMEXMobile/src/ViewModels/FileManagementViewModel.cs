@@ -69,9 +69,9 @@ namespace SYLEMEX.Mobile.ViewModels
         private void OnReset()
         {
             SearchText = null;
-            // Reset shows the whole stored list, including subfolders, not just the ParentId 1
-            // roots. It throws if the load has not yet stored "Folder".
-            Folders = (IEnumerable<Folder>)Application.Current.Properties["Folder"];
+            // Reset shows the ParentId 1 roots of the stored list again. It throws if the load has
+            // not yet stored "Folder".
+            Folders = ((IEnumerable<Folder>)Application.Current.Properties["Folder"]).Where(f => f.ParentId == 1);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace SYLEMEX.Mobile.Services.Implementation
 {
     public class FileServiceProvider : IFileServiceProvider
     {
-        ILoggerService Logger = DependencyService.Get<ILoggerService>();
+        ILoggerService Logger => DependencyService.Get<ILoggerService>();
         private IFilesService FilesService => DependencyService.Get<IFilesService>();
 
         /// <summary>
