@@ -144,15 +144,16 @@ public static class Http
     public static IEnumerable<T> Sort<T>(IEnumerable<T> items, Dictionary<string, bool> sortOptions,
         Dictionary<string, Func<T, object>> columns, string defaultColumn)
     {
-        var (column, ascending) = sortOptions?.FirstOrDefault() is { Key: not null } option
+        // The flag asks for descending order (the app's "Desc" check box sends it).
+        var (column, descending) = sortOptions?.FirstOrDefault() is { Key: not null } option
             ? (option.Key, option.Value)
-            : (defaultColumn, true);
+            : (defaultColumn, false);
         if (!columns.TryGetValue(column, out var key))
         {
             throw ApiException.BadRequest(
                 $"Cannot sort by '{column}'; use one of: {string.Join(", ", columns.Keys)}.", "SortOptions");
         }
-        return ascending ? items.OrderBy(key) : items.OrderByDescending(key);
+        return descending ? items.OrderByDescending(key) : items.OrderBy(key);
     }
 
     public static object Page<T>(int totalRecords, IEnumerable<T> filtered, int pageNumber, int pageSize,

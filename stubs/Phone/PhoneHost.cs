@@ -65,6 +65,13 @@ namespace Phone
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<object, string>(this, "Phone.Toast");
             MessagingCenter.Unsubscribe<object, string>(this, "Phone.Sound");
+            // Closing the app dismisses any open alert or action sheet.
+            lock (_gate)
+            {
+                _dialogs.ForEach(d => (d as AlertArguments)?.SetResult(false));
+                _dialogs.ForEach(d => (d as ActionSheetArguments)?.SetResult(null));
+                _dialogs.Clear();
+            }
         }
 
         private void Dialog(object args)
@@ -475,7 +482,9 @@ namespace Phone
         {
             var targets = Targets().Where(filter ?? (_ => true)).ToList();
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
-            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before) || Same(t.After))
+            // A label names the input after it before the one in front of it.
+            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
+                ?? targets.FirstOrDefault(t => Same(t.After))
                 ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
         }
 

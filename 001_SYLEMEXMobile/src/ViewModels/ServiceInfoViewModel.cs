@@ -44,11 +44,12 @@ namespace SYLEMEX.Mobile.ViewModels
         public Schedule Schedule
         {
             get => _schedule;
-            set => SetProperty(ref _schedule, value);
+            set { SetProperty(ref _schedule, value); OnPropertyChanged(nameof(TraitFt)); }
         }
         
         /// <summary>
-        /// Computed from Schedule; the setter stores a field the getter never reads.
+        /// Computed from Schedule, which tells the view when it changes; the setter stores a field
+        /// the getter never reads.
         /// </summary>
         public string TraitFt
         {

@@ -183,9 +183,8 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
 
         public DateTime? SelectedDates
         {
-            // An existing confirmation's date takes precedence over the user's pick; once
-            // confirmed with a date, setting this has no visible effect.
-            get => Schedule?.ServiceConfirmation?.EstimatedDate != null ? Schedule?.ServiceConfirmation?.EstimatedDate : _selectedDates;
+            // The user's pick takes precedence; until then an existing confirmation's date shows.
+            get => _selectedDates ?? Schedule?.ServiceConfirmation?.EstimatedDate;
             set { SetProperty(ref _selectedDates, value); }
         }
 
