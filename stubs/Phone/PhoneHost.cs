@@ -474,9 +474,19 @@ namespace Phone
         private Target Find(string text, Func<Target, bool> filter = null)
         {
             var targets = Targets().Where(filter ?? (_ => true)).ToList();
+            // "<text> #n" names the n-th of several elements showing the same text.
+            var hash = text.LastIndexOf(" #", StringComparison.Ordinal);
+            var n = 1;
+            if (hash > 0 && int.TryParse(text.Substring(hash + 2), out n))
+                text = text.Substring(0, hash);
+            else
+                n = 1;
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
-            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before) || Same(t.After))
-                ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
+            // An input is known first by the label before it, then by the label after it.
+            return targets.Where(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
+                .Concat(targets.Where(t => Same(t.After)))
+                .Concat(targets.Where(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)))
+                .Distinct().ElementAtOrDefault(n - 1);
         }
 
         private string Tap(string text)

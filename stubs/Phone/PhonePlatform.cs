@@ -61,7 +61,9 @@ namespace Phone
             }
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        // The app's private storage (image cache) is a folder beside the phone's other data.
+        public IIsolatedStorageFile GetUserStoreForApplication() =>
+            new PhoneStorage(Path.Combine(Environment.GetEnvironmentVariable("SYLEMEX_PHONE_DATA") ?? Path.GetTempPath(), "isolated"));
 
         public void OpenUriAction(Uri uri) => Console.WriteLine($"opened: {uri}");
 
@@ -81,6 +83,29 @@ namespace Phone
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
             => new SizeRequest(new Size(100, 20));
+    }
+
+    internal class PhoneStorage : IIsolatedStorageFile
+    {
+        private readonly string _root;
+
+        public PhoneStorage(string root) => _root = Directory.CreateDirectory(root).FullName;
+
+        private string Full(string path) => Path.Combine(_root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+            Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
     }
 
     internal class PhoneTicker : Ticker

@@ -719,16 +719,16 @@ namespace SYLEMEX.Mobile.ViewModels
             if (ServiceReport.TimeIn != null && ServiceReport.TimeIn.Value != 0)
             {
                 string serviceReportTimeIn = ConvertFloatToTime(ServiceReport.TimeIn.Value);
-                // The second comparison drops the first character of the stored "08:15" form. It
+                // The second comparison drops the leading zero of the stored "08:15" form. It
                 // matches entries whose 24-hour form has no leading zero. When a stored time is
                 // not on the quarter-hour grid, no entry matches and the selection becomes null.
-                SelectedTimeIn = TimeIn.FirstOrDefault(t => String.Compare(ConvertTime12To24(t), serviceReportTimeIn) == 0 || String.Compare(ConvertTime12To24(t), serviceReportTimeIn.Substring(1)) == 0);
+                SelectedTimeIn = TimeIn.FirstOrDefault(t => String.Compare(ConvertTime12To24(t), serviceReportTimeIn) == 0 || String.Compare(ConvertTime12To24(t), serviceReportTimeIn.TrimStart('0')) == 0);
             }
 
             if (ServiceReport.TimeOut != null && ServiceReport.TimeOut.Value != 0)
             {
                 string serviceReportTimeOut = ConvertFloatToTime(ServiceReport.TimeOut.Value);
-                SelectedTimeOut = TimeOut.FirstOrDefault(t => string.Compare(ConvertTime12To24(t), serviceReportTimeOut) == 0 || string.Compare(ConvertTime12To24(t), serviceReportTimeOut.Substring(1)) == 0);
+                SelectedTimeOut = TimeOut.FirstOrDefault(t => string.Compare(ConvertTime12To24(t), serviceReportTimeOut) == 0 || string.Compare(ConvertTime12To24(t), serviceReportTimeOut.TrimStart('0')) == 0);
             }
 
 
