@@ -158,7 +158,8 @@ namespace Phone
             {
                 Thread.Sleep(50);
                 var now = Screen();
-                if (now != last || now.Contains("...busy"))
+                // Busy work waiting on an open alert or sheet waits for the person, not for time.
+                if (now != last || now.Contains("...busy") && !now.Contains("\n** "))
                 {
                     last = now;
                     stableSince = watch.Elapsed;
