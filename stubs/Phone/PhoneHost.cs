@@ -165,6 +165,7 @@ namespace Phone
             {
                 Thread.Sleep(50);
                 var now = Screen();
+                // Busy work waiting on an open alert or sheet waits for the person, not for time.
                 if (now != last || now.Contains("...busy") && !now.Contains("\n** "))
                 {
                     last = now;
@@ -485,11 +486,19 @@ namespace Phone
             var row = at < 0 ? string.Empty : text.Substring(at + 3).Trim();
             text = at < 0 ? text : text.Substring(0, at).Trim();
             var targets = Targets().SkipWhile(t => t.Text.IndexOf(row, StringComparison.OrdinalIgnoreCase) < 0).Where(filter ?? (_ => true)).ToList();
+            // "<text> #n" names the n-th of several elements showing the same text.
+            var hash = text.LastIndexOf(" #", StringComparison.Ordinal);
+            var n = 1;
+            if (hash > 0 && int.TryParse(text.Substring(hash + 2), out n))
+                text = text.Substring(0, hash);
+            else
+                n = 1;
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
-            // A label names the input after it before the one in front of it.
-            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
-                ?? targets.FirstOrDefault(t => Same(t.After))
-                ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
+            // An input is known first by the label before it, then by the label after it.
+            return targets.Where(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
+                .Concat(targets.Where(t => Same(t.After)))
+                .Concat(targets.Where(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)))
+                .Distinct().ElementAtOrDefault(n - 1);
         }
 
         private string Tap(string text)
