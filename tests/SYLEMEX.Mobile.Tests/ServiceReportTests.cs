@@ -17,7 +17,9 @@ namespace SYLEMEX.Mobile.Tests
         private static string OpenReport(Session session, string row)
         {
             session.SignIn();
-            return session.Do("tap Schedule", "wait", "tap (>)", "wait", $"tap {row}", "wait", "tap Show / Enter Report", "wait");
+            if (!session.Do("tap Schedule", "wait").Contains(row))
+                session.Do("tap (>)", "wait");
+            return session.Do($"tap {row}", "wait", "tap Show / Enter Report", "wait");
         }
 
         private static string Photo(Session session, string name)
