@@ -74,13 +74,9 @@ namespace SYLEMEX.Mobile.ViewModels
                 TotalPages = 0;
                 PageNumber = 0;
             }
-            else if (OrderJob.Jobs.PageNumber == 0)
-            {
-                PageNumber = OrderJob.Jobs.PageNumber + 1;
-            }
             else
             {
-                PageNumber = OrderJob.Jobs.PageNumber;
+                PageNumber = OrderJob.Jobs.PageNumber + 1;
             }
 
             NextPageCommand.CanExecute(TotalPages > PageNumber);
