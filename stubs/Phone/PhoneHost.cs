@@ -158,7 +158,8 @@ namespace Phone
             {
                 Thread.Sleep(50);
                 var now = Screen();
-                if (now != last || now.Contains("...busy"))
+                // An open alert waits for the person, so a busy mark under it is no pending work.
+                if (now != last || (now.Contains("...busy") && !now.Contains("** alert:")))
                 {
                     last = now;
                     stableSince = watch.Elapsed;
@@ -346,8 +347,12 @@ namespace Phone
             {
                 if (!(all[i].Element is InputView || all[i].Element is Picker || all[i].Element is DatePicker || all[i].Element is CheckBox || all[i].Element is Switch))
                     continue;
-                all[i].Before = all.Take(i).LastOrDefault(t => t.Element is Label)?.Text;
-                all[i].After = all.Skip(i + 1).FirstOrDefault(t => t.Element is Label)?.Text;
+                // A label on the input's own line ("<on> Add mode") names it before one on another line.
+                var line = lines.First(l => l.Targets.Contains(all[i])).Targets;
+                var near = line.Any(t => t.Element is Label) ? line : all;
+                var at = near.IndexOf(all[i]);
+                all[i].Before = near.Take(at).LastOrDefault(t => t.Element is Label)?.Text;
+                all[i].After = near.Skip(at + 1).FirstOrDefault(t => t.Element is Label)?.Text;
             }
         }
 
@@ -475,8 +480,12 @@ namespace Phone
         {
             var targets = Targets().Where(filter ?? (_ => true)).ToList();
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
-            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before) || Same(t.After))
-                ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
+            bool Has(string a) => a?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
+            // A label before an input names it before a label after it (a row "Label [ ]" then "Label [ ]").
+            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
+                ?? targets.FirstOrDefault(t => Same(t.After))
+                ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before }.Any(Has))
+                ?? targets.FirstOrDefault(t => Has(t.After));
         }
 
         private string Tap(string text)
