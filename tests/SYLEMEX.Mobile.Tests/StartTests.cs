@@ -14,7 +14,7 @@ namespace SYLEMEX.Mobile.Tests
                 Assert.Contains("(Login)", session.Screen);
 
                 var flyout = session.Do("flyout");
-                Assert.Contains("- Dashboard\n- Schedule\n- Orders\n- File Management\n- Charges\n- Invoices\n- Logout", flyout);
+                Assert.Contains("- Dashboard\n- Schedule\n- Orders\n- Scanner settings\n- File Management\n- Charges\n- Invoices\n- Logout", flyout);
                 Assert.Contains("App Version: 1.0", flyout);
             }
         }
