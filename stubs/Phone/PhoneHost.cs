@@ -354,8 +354,12 @@ namespace Phone
             {
                 if (!(all[i].Element is InputView || all[i].Element is Picker || all[i].Element is DatePicker || all[i].Element is CheckBox || all[i].Element is Switch))
                     continue;
-                all[i].Before = all.Take(i).LastOrDefault(t => t.Element is Label)?.Text;
-                all[i].After = all.Skip(i + 1).FirstOrDefault(t => t.Element is Label)?.Text;
+                // A label on the input's own line ("<on> Add mode") names it before one on another line.
+                var line = lines.First(l => l.Targets.Contains(all[i])).Targets;
+                var near = line.Any(t => t.Element is Label) ? line : all;
+                var at = near.IndexOf(all[i]);
+                all[i].Before = near.Take(at).LastOrDefault(t => t.Element is Label)?.Text;
+                all[i].After = near.Skip(at + 1).FirstOrDefault(t => t.Element is Label)?.Text;
             }
         }
 
@@ -494,10 +498,12 @@ namespace Phone
             else
                 n = 1;
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
+            bool Has(string a) => a?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
             // An input is known first by the label before it, then by the label after it.
             return targets.Where(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
                 .Concat(targets.Where(t => Same(t.After)))
-                .Concat(targets.Where(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)))
+                .Concat(targets.Where(t => new[] { t.Text, t.Before }.Any(Has)))
+                .Concat(targets.Where(t => Has(t.After)))
                 .Distinct().ElementAtOrDefault(n - 1);
         }
 
