@@ -158,7 +158,8 @@ namespace Phone
             {
                 Thread.Sleep(50);
                 var now = Screen();
-                if (now != last || now.Contains("...busy"))
+                // Work waiting on an open alert is as settled as it gets until the alert is answered.
+                if (now != last || (now.Contains("...busy") && !now.Contains("** alert: ")))
                 {
                     last = now;
                     stableSince = watch.Elapsed;
@@ -346,9 +347,26 @@ namespace Phone
             {
                 if (!(all[i].Element is InputView || all[i].Element is Picker || all[i].Element is DatePicker || all[i].Element is CheckBox || all[i].Element is Switch))
                     continue;
-                all[i].Before = all.Take(i).LastOrDefault(t => t.Element is Label)?.Text;
+                all[i].Before = RowLabel(all[i].Element as Element) ?? all.Take(i).LastOrDefault(t => t.Element is Label)?.Text;
                 all[i].After = all.Skip(i + 1).FirstOrDefault(t => t.Element is Label)?.Text;
             }
+        }
+
+        // The worded label nearest to the left of the input in the same grid row, as a person sees it.
+        private static string RowLabel(Element element)
+        {
+            for (; element?.Parent != null; element = element.Parent)
+            {
+                if (!(element.Parent is Grid grid) || !(element is View view))
+                    continue;
+                var label = grid.Children.OfType<Label>()
+                    .Where(l => l.IsVisible && Grid.GetRow(l) == Grid.GetRow(view) && Grid.GetColumn(l) < Grid.GetColumn(view)
+                        && (LabelText(l) ?? string.Empty).Any(char.IsLetterOrDigit))
+                    .OrderByDescending(Grid.GetColumn).FirstOrDefault();
+                if (label != null)
+                    return LabelText(label);
+            }
+            return null;
         }
 
         private void RenderChildren(Element element, List<Line> lines)
@@ -475,7 +493,8 @@ namespace Phone
         {
             var targets = Targets().Where(filter ?? (_ => true)).ToList();
             bool Same(string a) => string.Equals(a?.Trim(), text, StringComparison.OrdinalIgnoreCase);
-            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before) || Same(t.After))
+            return targets.FirstOrDefault(t => Same(t.Text) || Same(t.Text.Trim('(', ')')) || Same(t.Before))
+                ?? targets.FirstOrDefault(t => Same(t.After))
                 ?? targets.FirstOrDefault(t => new[] { t.Text, t.Before, t.After }.Any(s => s?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
         }
 

@@ -74,10 +74,10 @@ namespace SYLEMEX.Mobile.ViewModels
             // The default window covers the two previous months plus the current one. For example,
             // on 17 May FromDate is 1 March.
             FromDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-2);
-            // First a month is added and a day taken off, giving the end of FromDate's month; then
-            // two more months are added. On 17 May that is 31 March and then 31 May. AddMonths
-            // clamps to the last valid day, so short months do not overflow.
-            ToDate = FromDate.AddMonths(1).AddDays(-1).AddMonths(2);
+            // Three whole months ending on the last day of the current month: three months are
+            // added to FromDate and a day taken off, so 1 March gives 31 May and 1 November gives
+            // 31 January.
+            ToDate = FromDate.AddMonths(3).AddDays(-1);
 
             LoadInvoicesHandler = new Command(OnLoadInvoices);
 

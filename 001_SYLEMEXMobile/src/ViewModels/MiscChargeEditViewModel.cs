@@ -652,9 +652,9 @@ namespace SYLEMEX.Mobile.ViewModels
             } 
             else if (ChargeTypeSelected?.Label == "Flat Rate")
             {
-                // Flat Rate puts the print per-page rate on the charge. RateLabelAndValueHandler
-                // shows TravelFlatRate instead.
-                MiscCharges.MiscChargeRate = MiscChargeRates.PrintPerPageRate;
+                // Flat Rate puts the travel flat rate on the charge, the rate
+                // RateLabelAndValueHandler shows.
+                MiscCharges.MiscChargeRate = MiscChargeRates.TravelFlatRate;
             }
         }
         

@@ -191,7 +191,7 @@ namespace SYLEMEX.Mobile.Views
             mainGrid.Children.Add(billableTotalFrame);
 
             var miscellaneousGrid = CreateLinesGrid("PreviewInvoiceModels.Miscellaneous",
-                DateIssuedTemplate.CreateContent,
+                DateEnteredTemplate.CreateContent,
                 new HoursCellTemplate { parentValues = cellParents, root = this }.LoadDataTemplate,
                 new RateCellTemplate { parentValues = cellParents, root = this }.LoadDataTemplate,
                 new AmountCellTemplate { parentValues = cellParents, root = this }.LoadDataTemplate);
