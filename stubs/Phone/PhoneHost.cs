@@ -358,9 +358,26 @@ namespace Phone
                 var line = lines.First(l => l.Targets.Contains(all[i])).Targets;
                 var near = line.Any(t => t.Element is Label) ? line : all;
                 var at = near.IndexOf(all[i]);
-                all[i].Before = near.Take(at).LastOrDefault(t => t.Element is Label)?.Text;
+                all[i].Before = RowLabel(all[i].Element as Element) ?? near.Take(at).LastOrDefault(t => t.Element is Label)?.Text;
                 all[i].After = near.Skip(at + 1).FirstOrDefault(t => t.Element is Label)?.Text;
             }
+        }
+
+        // The worded label nearest to the left of the input in the same grid row, as a person sees it.
+        private static string RowLabel(Element element)
+        {
+            for (; element?.Parent != null; element = element.Parent)
+            {
+                if (!(element.Parent is Grid grid) || !(element is View view))
+                    continue;
+                var label = grid.Children.OfType<Label>()
+                    .Where(l => l.IsVisible && Grid.GetRow(l) == Grid.GetRow(view) && Grid.GetColumn(l) < Grid.GetColumn(view)
+                        && (LabelText(l) ?? string.Empty).Any(char.IsLetterOrDigit))
+                    .OrderByDescending(Grid.GetColumn).FirstOrDefault();
+                if (label != null)
+                    return LabelText(label);
+            }
+            return null;
         }
 
         private void RenderChildren(Element element, List<Line> lines)
