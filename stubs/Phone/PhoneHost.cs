@@ -153,8 +153,44 @@ namespace Phone
             return problem == null ? screen : $"!! {problem}\n{screen}";
         }
 
+        private static int _requests;
+
+        static PhoneHost()
+        {
+            // Requests the app has on the network count as pending work.
+            System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new Observer<System.Diagnostics.DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                    {
+                        if (e.Key.EndsWith(".Start"))
+                            Interlocked.Increment(ref _requests);
+                        else if (e.Key.EndsWith(".Stop"))
+                            Interlocked.Decrement(ref _requests);
+                    }));
+            }));
+        }
+
+        private sealed class Observer<T> : IObserver<T>
+        {
+            private readonly Action<T> _next;
+
+            public Observer(Action<T> next) => _next = next;
+
+            public void OnNext(T value) => _next(value);
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void OnCompleted()
+            {
+            }
+        }
+
         /// <summary>
-        /// Lets pending work finish: the screen is read until it stays the same for quiet.
+        /// Lets pending work finish: the screen is read until no request is out and it stays the
+        /// same for quiet.
         /// </summary>
         public string Settle(TimeSpan quiet)
         {
@@ -166,7 +202,7 @@ namespace Phone
                 Thread.Sleep(50);
                 var now = Screen();
                 // Busy work waiting on an open alert or sheet waits for the person, not for time.
-                if (now != last || now.Contains("...busy") && !now.Contains("\n** "))
+                if (now != last || Volatile.Read(ref _requests) > 0 || now.Contains("...busy") && !now.Contains("\n** "))
                 {
                     last = now;
                     stableSince = watch.Elapsed;
