@@ -4,10 +4,8 @@ using SYLEMEX.Mobile.Models.ApiResponses.Charge;
 using SYLEMEX.Mobile.Models.ApiResponses.Invoice;
 using SYLEMEX.Mobile.Models.ApiResponses.PreliminaryInvoice;
 using SYLEMEX.Mobile.Models.Common;
-using SYLEMEX.Mobile.Resources;
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Threading.Tasks;
 
 namespace SYLEMEX.Mobile.Services.Interface

@@ -1,10 +1,7 @@
 using SYLEMEX.Mobile.Models.ApiResponses;
 using SYLEMEX.Mobile.Models.ApiResponses.FileManagement;
 using SYLEMEX.Mobile.Models.Common;
-using SYLEMEX.Mobile.Resources;
 using System.Collections.Generic;
-using System.Linq;
-using System.Net;
 using System.Threading.Tasks;
 
 namespace SYLEMEX.Mobile.Services.Interface

@@ -1,6 +1,3 @@
-using SYLEMEX.Mobile.Service.Interface;
-using System;
-using System.IO;
 using System.Threading.Tasks;
 
 namespace SYLEMEX.Mobile.Services.Interface

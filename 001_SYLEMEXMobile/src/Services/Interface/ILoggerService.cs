@@ -1,7 +1,4 @@
-using SYLEMEX.Mobile.Models.ApiRequests;
-using SYLEMEX.Mobile.Models.Common;
 using System;
-using System.Diagnostics;
 using System.Threading.Tasks;
 
 namespace SYLEMEX.Mobile.Services.Interface

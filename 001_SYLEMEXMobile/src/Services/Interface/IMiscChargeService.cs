@@ -3,7 +3,6 @@ using SYLEMEX.Mobile.Models.ApiResponses.MiscCharge;
 using SYLEMEX.Mobile.Models.ApiResponses.Service;
 using SYLEMEX.Mobile.Models.Common;
 using System.Collections.Generic;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace SYLEMEX.Mobile.Services.Interface

@@ -1,15 +1,8 @@
 using SYLEMEX.Mobile.Models.ApiResponses;
 using SYLEMEX.Mobile.Models.Common;
-using SYLEMEX.Mobile.Resources;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Reflection;
-using System.Text;
-using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace SYLEMEX.Mobile.Services.Interface
