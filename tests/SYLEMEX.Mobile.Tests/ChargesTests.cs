@@ -182,6 +182,17 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         [Fact]
+        public void AStoredChargeOtherThanTravelOpensWithItsAmount()
+        {
+            using (var session = Open("flyout", "tap Charges", "wait", "tap Misc Charges"))
+            {
+                var screen = session.Do($"tap {Misc(session, 9004)}", "wait");
+                Assert.Contains("Charge {: Parking}", screen);
+                Assert.Contains("$\n[text: 8]", screen);
+            }
+        }
+
+        [Fact]
         public void AMiscChargeIsDeletedOnlyWhenConfirmed()
         {
             using (var session = Open("flyout", "tap Charges", "wait", "tap Misc Charges"))

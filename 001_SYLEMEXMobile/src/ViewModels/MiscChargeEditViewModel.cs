@@ -543,6 +543,7 @@ namespace SYLEMEX.Mobile.ViewModels
             IsRateVisible = true;
             IsRateEditingDisabled = true;
             AmountText = "Amount:";
+            AmountValue = MiscCharges.Amount;
             if (MiscCharges.TravelChargeType == "Km Only")
             {
                 RateText = "Per km rate:";
@@ -641,6 +642,10 @@ namespace SYLEMEX.Mobile.ViewModels
 
         private void ChargeTypeHandler()
         {
+            // The travel rates belong to Travel charges only; the hidden travel picker keeps its
+            // choice when another charge is picked.
+            if (ChargeSelected?.Label != "Travel") { return; }
+
             if (ChargeTypeSelected?.Label == "Km Only")
             {
                 MiscCharges.MiscChargeRate = MiscCharges.Units < MiscChargeRates.TravelHighLowKmThreshold ?

@@ -39,6 +39,8 @@ namespace SYLEMEX.Mobile.Views
                 var viewModel = new FolderAndFileManagementViewModel(folder.FolderId);
                 var view = new FolderAndFileManagementPage { BindingContext = viewModel };
                 await Application.Current.MainPage.Navigation.PushAsync(view);
+                // Clearing the selection lets the same folder be opened again after going back.
+                ((ListView)sender).SelectedItem = null;
             }
         }
     }
