@@ -21,7 +21,9 @@ namespace SYLEMEX.Mobile
             // The "//" prefix makes an absolute route, replacing the shell stack with the
             // LoginPage tab.
             await Shell.Current.GoToAsync("//LoginPage");
-            // The stored session is cleared so that the next start shows the login page again.
+            // The session is cleared in memory and in storage, so no request renews it and the next
+            // start shows the login page again.
+            App.Token = App.RefreshToken = null;
             await SecureStorage.SetAsync("Token", string.Empty);
             await SecureStorage.SetAsync("RefreshToken", string.Empty);
         }

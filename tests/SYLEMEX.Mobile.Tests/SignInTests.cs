@@ -30,12 +30,16 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         [Fact]
-        public void SignOutForgetsTheSessionButNotTheEmployeeCode()
+        public void SignOutForgetsTheSessionAndTheNextUserSeesTheirOwnDashboard()
         {
             using (var session = new Session())
             {
-                session.SignIn("2001", "admin1");
+                Assert.Contains("Unconfirmed (Services: 8)", session.SignIn("1001", "merch1"));
                 Assert.Contains("# Login to SYLEMEX", session.Do("tap Logout"));
+                Assert.Null(App.Token);
+
+                Assert.Contains("Unconfirmed (Services: 1)", session.SignIn("2001", "admin1"));
+                session.Do("tap Logout");
 
                 var screen = session.Restart();
                 Assert.Contains("# Login to SYLEMEX", screen);
@@ -100,7 +104,9 @@ namespace SYLEMEX.Mobile.Tests
                 Assert.Equal(EnvironmentModes.DEV, App.Mode);
                 Assert.Contains("# Dashboard", session.SignIn("2001", "admin1"));
 
-                session.Do("tap Logout", "longpress Login", "type security code = 4826", "tap Ok", "tap PRODUCTION");
+                session.Do("tap Logout", "longpress Login", "type security code = 4826", "tap Ok", "tap UAT");
+                session.Do("longpress Login", "type security code = 4826", "tap Ok");
+                Assert.Contains("# Login to SYLEMEX\n", session.Do("tap PRODUCTION"));
                 Assert.Equal(EnvironmentModes.PRODUCTION, App.Mode);
             }
         }

@@ -14,14 +14,27 @@ namespace SYLEMEX.Mobile.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : ContentPage
     {
+        private readonly int _userId;
+
         public DashboardPage()
         {
             InitializeComponent();
+            _userId = App.User.Id;
 
             var jobCard = new JobCardTemplate { parentValues = new object[] { this }, root = this };
             foreach (var dayList in new[] { MondayList, TuesdayList, WednesdayList, ThursdayList, FridayList, SaturdayList, SundayList })
             {
                 BindableLayout.SetItemTemplate(dayList, new DataTemplate(jobCard.LoadDataTemplate));
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            // A different user since construction gets a fresh view model, which loads their own
+            // notices and week.
+            if (_userId != App.User.Id)
+            {
+                BindingContext = new DashboardViewModel();
             }
         }
 

@@ -18,11 +18,13 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
         }
 
         /// <summary>
-        /// Production closes the popup and switches back to the production endpoint.
+        /// Production closes the popup, leaves a DEV or UAT login page and switches back to the
+        /// production endpoint.
         /// </summary>
         private async void OnProduction()
         {
             await PopupNavigation.Instance.PopAsync(true);
+            await Application.Current.MainPage.Navigation.PopToRootAsync();
             App.Mode = EnvironmentModes.PRODUCTION;
             
         }
