@@ -25,12 +25,8 @@ namespace Plugin.Media.Abstractions
 
     public enum PhotoSize
     {
-        Small,
         Medium,
-        Large,
-        Full,
-        Custom,
-        MaxWidthHeight
+        Full
     }
 
     public class PickMediaOptions

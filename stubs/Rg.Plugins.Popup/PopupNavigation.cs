@@ -63,7 +63,7 @@ namespace Rg.Plugins.Popup.Services
             {
                 if (_stack.Contains(page))
                 {
-                    throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
+                    throw new InvalidOperationException("This popup is open already.");
                 }
 
                 _stack.Add(page);
@@ -80,7 +80,7 @@ namespace Rg.Plugins.Popup.Services
             {
                 if (_stack.Count == 0)
                 {
-                    throw new IndexOutOfRangeException("No Page in PopupStack");
+                    throw new IndexOutOfRangeException("No popup is open.");
                 }
 
                 page = _stack[_stack.Count - 1];
@@ -97,7 +97,7 @@ namespace Rg.Plugins.Popup.Services
             {
                 if (_stack.Count == 0)
                 {
-                    throw new IndexOutOfRangeException("No Page in PopupStack");
+                    throw new IndexOutOfRangeException("No popup is open.");
                 }
             }
 

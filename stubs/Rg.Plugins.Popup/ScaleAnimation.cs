@@ -11,11 +11,7 @@ namespace Rg.Plugins.Popup.Animations
     /// <summary>Where a popup moves in from and out to.</summary>
     public enum MoveAnimationOptions
     {
-        Center,
-        Left,
-        Right,
-        Top,
-        Bottom
+        Center
     }
 
     /// <summary>

@@ -4,11 +4,3 @@ using Xamarin.Forms;
 [assembly: XmlnsDefinition("http://xamarin.com/schemas/2020/toolkit", "Xamarin.CommunityToolkit.UI.Views")]
 [assembly: XmlnsDefinition("http://xamarin.com/schemas/2020/toolkit", "Xamarin.CommunityToolkit.Behaviors")]
 [assembly: XmlnsDefinition("http://xamarin.com/schemas/2020/toolkit", "Xamarin.CommunityToolkit.Effects")]
-
-namespace Xamarin.CommunityToolkit.Converters
-{
-    // The app names this namespace in a using; the stand-in needs none of its converters.
-    internal static class ConvertersNamespace
-    {
-    }
-}

@@ -5,9 +5,6 @@ namespace Xamarin.CommunityToolkit.UI.Views
 {
     public enum ExpandState
     {
-        Expanding,
-        Expanded,
-        Collapsing,
         Collapsed
     }
 

@@ -7,8 +7,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
 {
     public enum TabStripPlacement
     {
-        Top,
-        Bottom
+        Top
     }
 
     /// <summary>One tab: the strip shows its Text, the tab view its Content while selected.</summary>
@@ -44,7 +43,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
     }
 
     /// <summary>
-    /// A strip with one button per tab and, below or above it, the selected tab. Every tab is a
+    /// A strip with one button per tab and, below it, the selected tab. Every tab is a
     /// child (so its bindings get the page's binding context); only the selected one is visible.
     /// Clicking a strip button selects its tab.
     /// </summary>
@@ -52,8 +51,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
     public class TabView : ContentView
     {
         public static readonly BindableProperty TabStripPlacementProperty = BindableProperty.Create(
-            nameof(TabStripPlacement), typeof(TabStripPlacement), typeof(TabView), TabStripPlacement.Top,
-            propertyChanged: (b, o, n) => ((TabView)b).UpdateStrip());
+            nameof(TabStripPlacement), typeof(TabStripPlacement), typeof(TabView), TabStripPlacement.Top);
 
         public static readonly BindableProperty TabStripBackgroundColorProperty = BindableProperty.Create(
             nameof(TabStripBackgroundColor), typeof(Color), typeof(TabView), Color.Default,
@@ -75,10 +73,10 @@ namespace Xamarin.CommunityToolkit.UI.Views
 
         public TabView()
         {
+            _layout.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             _layout.RowDefinitions.Add(new RowDefinition());
-            _layout.RowDefinitions.Add(new RowDefinition());
-            _layout.Children.Add(_strip);
-            _layout.Children.Add(_tabs);
+            _layout.Children.Add(_strip, 0, 0);
+            _layout.Children.Add(_tabs, 0, 1);
             Content = _layout;
             TabItems.CollectionChanged += (s, e) => BuildTabs();
             UpdateStrip();
@@ -145,11 +143,6 @@ namespace Xamarin.CommunityToolkit.UI.Views
 
         private void UpdateStrip()
         {
-            bool stripOnTop = TabStripPlacement == TabStripPlacement.Top;
-            _layout.RowDefinitions[0].Height = stripOnTop ? GridLength.Auto : GridLength.Star;
-            _layout.RowDefinitions[1].Height = stripOnTop ? GridLength.Star : GridLength.Auto;
-            Grid.SetRow(_strip, stripOnTop ? 0 : 1);
-            Grid.SetRow(_tabs, stripOnTop ? 1 : 0);
             _strip.BackgroundColor = TabStripBackgroundColor;
             _strip.HeightRequest = TabStripHeight;
         }

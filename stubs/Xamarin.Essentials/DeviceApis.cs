@@ -6,11 +6,8 @@ namespace Xamarin.Essentials
 {
     public enum PermissionStatus
     {
-        Unknown = 0,
-        Denied = 1,
-        Disabled = 2,
-        Granted = 3,
-        Restricted = 4
+        // The value the package gives it, which the app was compiled against.
+        Granted = 3
     }
 
     /// <summary>The phone grants every permission the app asks for.</summary>

@@ -1,5 +1,4 @@
 // Stand-in for the ZXing.Net.Mobile.Forms package, used because NuGet here does not serve it.
-using System.Linq;
 using Xamarin.Forms;
 using ZXing.Mobile;
 
@@ -67,17 +66,8 @@ namespace ZXing.Net.Mobile.Forms
                 return;
             }
 
-            // The stand-in camera reads text only, so the symbology is told from the code's shape;
-            // when the scanner looks for other formats, the code is taken to be printed in the
-            // first of them.
-            var format = GuessFormat(code);
-            var wanted = Options?.PossibleFormats;
-            if (wanted != null && wanted.Count > 0 && !wanted.Contains(format))
-            {
-                format = wanted[0];
-            }
-
-            OnScanResult?.Invoke(new Result(code, null, null, format));
+            // The stand-in camera reads only the code's text, which is all the app reads.
+            OnScanResult?.Invoke(new Result(code, null, null, BarcodeFormat.All_1D));
         }
 
         private bool IsOnScreen()
@@ -89,24 +79,6 @@ namespace ZXing.Net.Mobile.Forms
             }
 
             return element is Application;
-        }
-
-        private static BarcodeFormat GuessFormat(string code)
-        {
-            if (code.All(char.IsDigit))
-            {
-                switch (code.Length)
-                {
-                    case 8:
-                        return BarcodeFormat.EAN_8;
-                    case 12:
-                        return BarcodeFormat.UPC_A;
-                    case 13:
-                        return BarcodeFormat.EAN_13;
-                }
-            }
-
-            return BarcodeFormat.CODE_128;
         }
     }
 

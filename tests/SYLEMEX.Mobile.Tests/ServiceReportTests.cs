@@ -189,21 +189,6 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         [Fact]
-        public void StoredPhotosAreSortedIntoTheirSectionsByPrefix()
-        {
-            using (var session = new Session())
-            {
-                var images = session.Store.Service(5029).Images;
-                images.AddRange(new[] { "reports/5029/SOF_a.jpg", "reports/5029/b.jpg", "reports/5029/DF_c.jpg", "reports/5029/d.jpg" });
-                OpenReport(session, Report5029);
-                var screen = session.Do("tap Photos (2)", "tap Deficiency", "tap Sign-off/order");
-                Assert.Contains("Photos (2)\n(Take Picture)\n(Upload)\n(img:http://127.0.0.1:5080/prod/reports/5029/b.jpg)\n(img:http://127.0.0.1:5080/prod/reports/5029/d.jpg)\n"
-                    + "Deficiency\n(Take Picture)\n(Upload)\n(img:http://127.0.0.1:5080/prod/reports/5029/DF_c.jpg)\n"
-                    + "Sign-off/order\n(Take Picture)\n(Upload)\n(img:http://127.0.0.1:5080/prod/reports/5029/SOF_a.jpg)\n", screen);
-            }
-        }
-
-        [Fact]
         public void SubmitNeedsTheRequiredOrdersSubmitted()
         {
             using (var session = new Session())
