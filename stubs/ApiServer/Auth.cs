@@ -1,3 +1,4 @@
+// Sign-in for the stand-in back end: password checks, signed JWTs with role claims, refresh, and the bearer check.
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Security.Cryptography;

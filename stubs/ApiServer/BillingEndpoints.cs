@@ -1,3 +1,4 @@
+// Charges, invoices (with GST and PDFs), miscellaneous charges and their rates, types and lists.
 using System.Globalization;
 using System.Text.Json.Serialization;
 

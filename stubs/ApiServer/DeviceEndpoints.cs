@@ -1,3 +1,4 @@
+// The app's logs, device info and scanner settings.
 using System.Text.Json;
 
 namespace ApiServer;

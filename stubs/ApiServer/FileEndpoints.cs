@@ -1,3 +1,4 @@
+// The file library: folders, their files, and file downloads.
 using System.Text;
 
 namespace ApiServer;

@@ -1,3 +1,4 @@
+// Shared HTTP helpers: JSON settings, error answers, query values, sorting and paging.
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -160,7 +161,9 @@ public static class Http
         object metadata = null)
     {
         var list = filtered.ToList();
-        var page = Math.Max(pageNumber, 0);
+        // A page past the end answers the last page; -1 when nothing matches.
+        var lastPage = (list.Count + pageSize - 1) / pageSize - 1;
+        var page = Math.Min(Math.Max(pageNumber, 0), lastPage);
         return new
         {
             Payload = list.Skip(page * pageSize).Take(pageSize).ToList(),

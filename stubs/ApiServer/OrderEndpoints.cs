@@ -1,3 +1,4 @@
+// Orders: the order jobs list, order headers and lines, adding by UPC, submit and unsubmit.
 namespace ApiServer;
 
 public static class OrderEndpoints

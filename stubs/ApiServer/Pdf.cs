@@ -1,3 +1,4 @@
+// Builds a small real PDF of text lines (invoices, library files).
 using System.Text;
 
 namespace ApiServer;

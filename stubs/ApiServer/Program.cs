@@ -84,7 +84,7 @@ public static class ApiServerHost
             var secured = app.MapGroup("/" + env).AddEndpointFilter(Auth.RequireBearer);
             Auth.Map(open);
             ScheduleEndpoints.Map(open, secured);
-            ReportEndpoints.Map(secured);
+            ReportEndpoints.Map(open, secured);
             OrderEndpoints.Map(secured);
             DeviceEndpoints.Map(open, secured);
             FileEndpoints.Map(secured);

@@ -1,3 +1,6 @@
+// Service report endpoints: the report's questions and answers, save, submit and unsubmit, its photos and forms.
+using Microsoft.AspNetCore.StaticFiles;
+
 namespace ApiServer;
 
 public static class ReportEndpoints
@@ -34,8 +37,21 @@ public static class ReportEndpoints
         ["UploadSignOffForm"] = SignOffPrefix
     };
 
-    public static void Map(RouteGroupBuilder secured)
+    public static void Map(RouteGroupBuilder open, RouteGroupBuilder secured)
     {
+        // Open: the app's Image loads a photo from its address with no bearer token.
+        open.MapGet("serviceReports/{serviceId:int}/images/{name}", (int serviceId, string name, Store store) =>
+        {
+            var path = ImagePath(serviceId, name);
+            var file = DiskPath(store, path);
+            if (store.Service(serviceId)?.Images.Contains(path) != true || !File.Exists(file))
+            {
+                throw ApiException.NotFound($"The image '{path}' was not found.");
+            }
+            return Results.File(file,
+                new FileExtensionContentTypeProvider().TryGetContentType(name, out var type) ? type : "application/octet-stream");
+        });
+
         secured.MapGet("serviceReports/{serviceId:int}", (int serviceId, HttpContext ctx, Store store) =>
         {
             var service = store.RequireService(serviceId, ctx.Caller());
@@ -91,7 +107,7 @@ public static class ReportEndpoints
             {
                 throw ApiException.BadRequest("No file was sent.", "files");
             }
-            var folder = Directory.CreateDirectory(Path.Combine(store.UploadRoot, $"service-{serviceId}")).FullName;
+            var folder = Directory.CreateDirectory(DiskPath(store, ImagePath(serviceId, ""))).FullName;
             foreach (var file in form.Files)
             {
                 if (file.Length == 0)
@@ -103,7 +119,7 @@ public static class ReportEndpoints
                 {
                     await file.CopyToAsync(target);
                 }
-                service.Images.Add(path);
+                service.Images.Add(ImagePath(serviceId, Path.GetFileName(path)));
             }
             return Results.Ok(service.Images);
         });
@@ -117,10 +133,15 @@ public static class ReportEndpoints
             {
                 throw ApiException.NotFound($"The file '{body.Path}' is not one of the images of service {service.Id}.");
             }
-            File.Delete(body.Path);
+            File.Delete(DiskPath(store, body.Path));
             return Results.Ok(service.Images);
         });
     }
+
+    // The image's address under the endpoint, as the service's image list answers it; kept on disk at the same path.
+    private static string ImagePath(int serviceId, string name) => $"serviceReports/{serviceId}/images/{name}";
+
+    private static string DiskPath(Store store, string imagePath) => Path.Combine(store.UploadRoot, imagePath);
 
     private static ReportLayout EnterableLayout(Store store, Service service) =>
         service.EarliestDate.Date > Clock.Today ? null : store.Layout(store.Job(service.JobId).ReportId);
@@ -245,8 +266,9 @@ public static class ReportEndpoints
     private static string CleanName(string fileName)
     {
         var name = Path.GetFileName(fileName ?? string.Empty).Replace(DeficiencyPrefix, "DF-").Replace(SignOffPrefix, "SOF-");
-        name = string.Concat(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) || char.IsWhiteSpace(c) ? '-' : c));
-        return string.IsNullOrEmpty(name) ? "upload.jpg" : name;
+        // Only characters that stand in an address as they are.
+        name = string.Concat(name.Select(c => char.IsAsciiLetterOrDigit(c) || c is '.' or '-' or '_' ? c : '-'));
+        return name.Trim('.').Length == 0 ? "upload.jpg" : name;
     }
 
     private static string UniquePath(string folder, string name)

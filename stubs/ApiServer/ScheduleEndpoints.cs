@@ -1,3 +1,4 @@
+// The schedule (filtered, sorted, paged), lookups, service confirmations and the dashboard.
 using System.Globalization;
 using System.Text.Json;
 

@@ -1,3 +1,4 @@
+// The in-memory store of the stand-in back end, loaded from seed.json with dates relative to the start day.
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
