@@ -26,18 +26,20 @@ namespace Phone
         private readonly Dictionary<(object, object), View> _itemViews = new Dictionary<(object, object), View>();
         private Page _shownPage;
         private Page _shownPopup;
+        private PhoneMainThread _main;
 
         public App App { get; private set; }
 
         /// <summary>
         /// Sets Xamarin.Forms going on this machine, with the app's stored data in dataDirectory,
-        /// then creates and starts the app as MainActivity does.
+        /// then creates and starts the app on the phone's main thread as MainActivity does.
         /// </summary>
         public string Start(string dataDirectory)
         {
             Directory.CreateDirectory(dataDirectory);
             Environment.SetEnvironmentVariable("SYLEMEX_PHONE_DATA", dataDirectory);
-            Device.PlatformServices = new PhonePlatformServices();
+            _main = new PhoneMainThread();
+            Device.PlatformServices = new PhonePlatformServices(_main);
             Device.Info = new PhoneDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, PhoneSystemResources>();
@@ -48,19 +50,25 @@ namespace Phone
             MessagingCenter.Subscribe<object, string>(this, "Phone.Toast", (_, text) => Notice($"toast: {text}"));
             MessagingCenter.Subscribe<object, string>(this, "Phone.Sound", (_, text) => Notice($"sound: {text}"));
 
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                PopupNavigation.Instance.PopAsync(false).Wait();
+            _main.Invoke(() =>
+            {
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                    PopupNavigation.Instance.PopAsync(false).Wait();
 
-            _ = Plugin.Media.CrossMedia.Current;
-            App = new App();
-            Application.SetCurrentApplication(App);
-            App.MainPage.IsPlatformEnabled = true;
-            App.SendStart();
+                _ = Plugin.Media.CrossMedia.Current;
+                App = new App();
+                Application.SetCurrentApplication(App);
+                App.MainPage.IsPlatformEnabled = true;
+                App.SendStart();
+                return App;
+            });
             return Settle(TimeSpan.FromMilliseconds(300));
         }
 
         public void Stop()
         {
+            // The app's work still waiting on its main thread ends with it.
+            _main?.Stop();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<object, string>(this, "Phone.Toast");
@@ -87,7 +95,8 @@ namespace Phone
         }
 
         /// <summary>
-        /// Runs one command line and returns the screen after it.
+        /// Runs one command line on the phone's main thread, as a touch runs on a device, and
+        /// returns the screen after it.
         /// </summary>
         public string Run(string line)
         {
@@ -103,6 +112,21 @@ namespace Phone
                 value = rest.Substring(equals + 1).Trim();
             }
 
+            switch (verb)
+            {
+                case "wait":
+                    return Settle(TimeSpan.FromSeconds(1));
+                case "flyout":
+                    return _main.Invoke(Flyout);
+            }
+
+            var problem = _main.Invoke(() => Command(verb, rest, field, value));
+            var screen = Settle(TimeSpan.FromMilliseconds(300));
+            return problem == null ? screen : $"!! {problem}\n{screen}";
+        }
+
+        private string Command(string verb, string rest, string field, string value)
+        {
             Screen();
             string problem = null;
             switch (verb)
@@ -110,10 +134,6 @@ namespace Phone
                 case "show":
                 case "":
                     break;
-                case "wait":
-                    return Settle(TimeSpan.FromSeconds(1));
-                case "flyout":
-                    return Flyout();
                 case "tap":
                     problem = Tap(rest);
                     break;
@@ -148,9 +168,7 @@ namespace Phone
                     problem = $"unknown command: {verb}";
                     break;
             }
-
-            var screen = Settle(TimeSpan.FromMilliseconds(300));
-            return problem == null ? screen : $"!! {problem}\n{screen}";
+            return problem;
         }
 
         private static int _requests;
@@ -189,8 +207,9 @@ namespace Phone
         }
 
         /// <summary>
-        /// Lets pending work finish: the screen is read until no request is out and it stays the
-        /// same for quiet.
+        /// Lets pending work finish: the screen is read on the main thread until nothing waits
+        /// there, no async method begun there is still running, no request is out and the screen
+        /// stays the same for quiet.
         /// </summary>
         public string Settle(TimeSpan quiet)
         {
@@ -200,9 +219,10 @@ namespace Phone
             while (watch.Elapsed - stableSince < quiet && watch.Elapsed < TimeSpan.FromSeconds(20))
             {
                 Thread.Sleep(50);
-                var now = Screen();
-                // Busy work waiting on an open alert or sheet waits for the person, not for time.
-                if (now != last || Volatile.Read(ref _requests) > 0 || now.Contains("...busy") && !now.Contains("\n** "))
+                var (now, queued, operations) = _main.Invoke(() => (Screen(), _main.Queued, _main.Operations));
+                // Work waiting on an open alert or sheet waits for the person, not for time.
+                var working = (operations > 0 || now.Contains("...busy")) && !now.Contains("\n** ");
+                if (now != last || queued > 0 || Volatile.Read(ref _requests) > 0 || working)
                 {
                     last = now;
                     stableSince = watch.Elapsed;
@@ -234,9 +254,10 @@ namespace Phone
         private Page TopPopup() => PopupNavigation.Instance.PopupStack.LastOrDefault();
 
         /// <summary>
-        /// The screen as text: an open alert, else the top popup, else the current page.
+        /// The screen as text, read on the main thread: an open alert, else the top popup, else
+        /// the current page.
         /// </summary>
-        public string Screen()
+        public string Screen() => _main.Invoke(() =>
         {
             for (var attempt = 0; ; attempt++)
             {
@@ -249,7 +270,7 @@ namespace Phone
                     Thread.Sleep(20);
                 }
             }
-        }
+        });
 
         private string Read()
         {
@@ -730,8 +751,22 @@ namespace Phone
             }
         }
 
+        // The flyout as a platform shows it: not where the current page, or else the element
+        // nearest it (up to the shell), sets Shell.FlyoutBehavior to Disabled.
+        private bool HasFlyout()
+        {
+            for (Element element = CurrentPage(); element != null; element = element.Parent)
+            {
+                if (element.IsSet(Shell.FlyoutBehaviorProperty) || element is Shell)
+                    return Shell.GetFlyoutBehavior(element) != FlyoutBehavior.Disabled;
+            }
+            return true;
+        }
+
         private string Flyout()
         {
+            if (!HasFlyout())
+                return "[no flyout]\n";
             var text = new StringBuilder("[flyout]\n");
             foreach (var element in FlyoutElements())
                 text.AppendLine($"- {FlyoutTitle(element)}");
@@ -748,7 +783,7 @@ namespace Phone
 
         private bool FlyoutTap(string text)
         {
-            var element = FlyoutElements().FirstOrDefault(e => string.Equals(FlyoutTitle(e), text, StringComparison.OrdinalIgnoreCase));
+            var element = HasFlyout() ? FlyoutElements().FirstOrDefault(e => string.Equals(FlyoutTitle(e), text, StringComparison.OrdinalIgnoreCase)) : null;
             if (element == null)
                 return false;
             ((IShellController)Shell).OnFlyoutItemSelected(element);
