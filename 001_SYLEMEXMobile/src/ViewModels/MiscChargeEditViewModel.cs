@@ -214,12 +214,14 @@ namespace SYLEMEX.Mobile.ViewModels
         private async void OnLoadData(int? chargeId)
         {
             IsBusy = true;
+            // DidMount fills the pickers' lists, so it runs on the main thread, where the pickers
+            // read them.
             await LoadData(chargeId).ContinueWith((t) =>
             {
                 DidMount();
                 IsBusy = false;
                 IsAppearing = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public IEnumerable<CompletedServicesModel> Services
