@@ -29,15 +29,16 @@ public sealed class Tokens
     public Auth.TokenPair IssuePair(Store store, Employee employee)
     {
         var now = DateTime.UtcNow;
+        // An employee with no role gets no role claim.
         var jwt = new JwtSecurityToken(Issuer, Audience,
             new[]
             {
                 new Claim("sub", employee.Id.ToString()),
-                new Claim("role", employee.Role),
+                employee.Role == null ? null : new Claim("role", employee.Role),
                 new Claim("name", employee.FullName),
                 new Claim("employeeCode", employee.EmployeeCode),
                 new Claim("jti", Guid.NewGuid().ToString("N"))
-            },
+            }.Where(c => c != null),
             now, now + _lifetime, new SigningCredentials(_key, SecurityAlgorithms.HmacSha256));
         var refreshToken = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
         store.RefreshTokens[refreshToken] = new RefreshGrant { EmployeeId = employee.Id };

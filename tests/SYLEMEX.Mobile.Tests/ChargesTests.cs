@@ -193,6 +193,31 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         [Fact]
+        public void AMiscChargeThatNoLongerLoadsClosesItsPage()
+        {
+            using (var session = Open("flyout", "tap Charges", "wait", "tap Misc Charges"))
+            {
+                var row = $"{Misc(session, 9004)} | 1 | Parking | 8";
+                session.Store.MiscCharges.RemoveAll(m => m.Id == 9004);
+                var screen = session.Do($"tap {row}", "wait");
+                Assert.Contains("# Charges", screen);
+                Assert.DoesNotContain(row, screen);
+            }
+        }
+
+        [Fact]
+        public void AChargeSwitchedToTravelShowsItsUnitsAndRate()
+        {
+            using (var session = Open("flyout", "tap Charges", "wait", "tap Misc Charges"))
+            {
+                var screen = session.Do($"tap {Misc(session, 9007)} | 0 | Other | 14.75", "wait",
+                    "pick Charge = Travel", "pick ChargeType = Km Only", "type KM = 50");
+                Assert.Contains("KM\nPer km rate:", screen);
+                Assert.Contains("[text: 50]\n$\n[text: 0.55]\n$\n[text: 27.5]", screen);
+            }
+        }
+
+        [Fact]
         public void AMiscChargeIsDeletedOnlyWhenConfirmed()
         {
             using (var session = Open("flyout", "tap Charges", "wait", "tap Misc Charges"))

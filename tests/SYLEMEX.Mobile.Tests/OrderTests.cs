@@ -90,6 +90,11 @@ namespace SYLEMEX.Mobile.Tests
                 var screen = session.Do("tap img:close.png");
                 Assert.Contains("# Inventory Scan (no Layout)", screen);
                 Assert.Contains("Delete | [x]", screen);
+
+                // Opened in delete mode, the first toggle goes back to add mode.
+                session.Do("tap img:barcodeOrder.png", "wait", "check Delete mode");
+                Assert.Contains("<on> Add mode", session.Screen);
+                Assert.Contains("Delete | [ ]", session.Do("tap img:close.png"));
             }
         }
 

@@ -30,6 +30,17 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         [Fact]
+        public void AUserWhoseTokenHasNoRoleIsSignedIn()
+        {
+            using (var session = new Session())
+            {
+                session.Store.Employee(1001).Role = null;
+                Assert.Contains("# Dashboard", session.SignIn());
+                Assert.Null(App.Role);
+            }
+        }
+
+        [Fact]
         public void SignOutForgetsTheSessionAndTheNextUserSeesTheirOwnDashboard()
         {
             using (var session = new Session())

@@ -22,7 +22,15 @@ namespace SYLEMEX.Mobile.Converters
         {
             if (value is string timeStr)
             {
-                return TimeStringToFloat(timeStr);
+                try
+                {
+                    return TimeStringToFloat(timeStr);
+                }
+                catch (FormatException)
+                {
+                    // Empty or non-numeric text is rejected and the bound value is kept.
+                    return Binding.DoNothing;
+                }
             }
             return null;
         }
@@ -48,9 +56,14 @@ namespace SYLEMEX.Mobile.Converters
                 var hourPart = Math.Floor(number);
                 decimal n = number - hourPart;
                 decimal num = 1m / 60m;
-                // Rounds the fraction to the nearest minute. 2.9999 gives 60 minutes, which shows
-                // as "02:60" and is not carried into the hour.
+                // Rounds the fraction to the nearest minute. 2.9999 gives 60 minutes, which is
+                // carried into the hour, so it shows as "03:00".
                 n = num * Math.Round(n / num);
+                if (Math.Floor(n * 60m) >= 60)
+                {
+                    hourPart++;
+                    n = 0;
+                }
                 string minutePartStr = $"{Math.Floor(n * 60m)}";
                 if (minutePartStr.Length < 2)
                 {
@@ -82,11 +95,11 @@ namespace SYLEMEX.Mobile.Converters
                 newTime = time.Substring(0, index);
             }
             string[] timePart = newTime.Split(':');
-            // Throws on empty or non-numeric text. This runs outside any try block.
+            // Throws on empty or non-numeric text, which ConvertBack rejects.
             int hours = int.Parse(timePart[0]);
             int minutes = timePart.Length > 1 ? int.Parse(timePart[1]) : 0;
-            // For example, "01:45" gives 1.75.
-            return hours + (minutes / 60m);
+            // For example, "01:45" gives 1.75, and "-01:30" gives -1.5.
+            return timePart[0].StartsWith("-") ? hours - (minutes / 60m) : hours + (minutes / 60m);
         }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using SYLEMEX.Mobile.Resources;
 using SYLEMEX.Mobile.Services.Interface;
 using Xamarin.Forms;
 
@@ -29,6 +31,19 @@ namespace SYLEMEX.Mobile.ViewModels
         {
             get => title;
             set => SetProperty(ref title, value);
+        }
+
+        /// <summary>
+        /// Logs the fault of a finished task and tells the user on the main thread, as the catch
+        /// blocks of the loads do; a task that did not fault is left alone.
+        /// </summary>
+        protected void ShowFault(Task task)
+        {
+            if (!task.IsFaulted)
+                return;
+
+            Logger.LogException(task.Exception.GetBaseException(), AlertString.SomethingWentWrong);
+            Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.DisplayAlert(AlertString.Error, AlertString.SomethingWentWrong, AlertString.Ok));
         }
 
         /// <summary>

@@ -58,10 +58,11 @@ namespace SYLEMEX.Mobile.ViewModels
         {
             IsBusy = true;
             // ContinueWith runs whether the task succeeds or faults, so IsBusy is cleared either
-            // way.
-            await PreliminaryButton().ContinueWith(_ =>
+            // way, and a fault is shown.
+            await PreliminaryButton().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 
@@ -147,7 +148,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 // ones.
                 InvoiceIsExpanded = false;
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void Refresh()

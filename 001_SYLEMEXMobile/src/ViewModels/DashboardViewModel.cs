@@ -133,11 +133,12 @@ namespace SYLEMEX.Mobile.ViewModels
         private void OnLoadNotification()
         {            
             IsBusy = true;
-            // ContinueWith runs whether the load succeeds or faults. IsBusy is always reset, but
-            // an exception from LoadNotification is never observed or shown.
-            LoadNotification().ContinueWith(_ =>
+            // ContinueWith runs whether the load succeeds or faults. IsBusy is always reset, and
+            // an exception from LoadNotification is logged and shown.
+            LoadNotification().ContinueWith(t =>
             {
-                IsBusy = false;                               
+                IsBusy = false;
+                ShowFault(t);
             });
         }
 
@@ -165,18 +166,24 @@ namespace SYLEMEX.Mobile.ViewModels
         {
             IsBusy = true;            
             // Awaiting the continuation means the task always completes, even if
-            // LoadConfirmedServices throws. In that case the calendar is simply left unchanged.
-            await LoadConfirmedServices().ContinueWith(_ =>
+            // LoadConfirmedServices throws. In that case the calendar is left unchanged and the
+            // fault is shown.
+            await LoadConfirmedServices().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });            
         }
 
         private async Task LoadConfirmedServices()
         {
             // The request sends the current FromDate and ToDate. If the week changes while a
-            // request is in flight, a late response can overwrite a newer week.
+            // request is in flight, the late response is dropped, so it cannot overwrite a newer
+            // week.
+            var fromDate = FromDate;
             var result = await DashboardService.GetConfirmedServices(FromDate, ToDate);
+            if (fromDate != FromDate)
+                return;
             // The range label is built from the current dates, not from the response, so it
             // updates even when the results are discarded.
             DateFilterLabel = $"{FromDate:yyyy-MM-dd} to {ToDate:yyyy-MM-dd}";

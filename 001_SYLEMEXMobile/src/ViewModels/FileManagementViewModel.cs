@@ -50,9 +50,10 @@ namespace SYLEMEX.Mobile.ViewModels
         private async void OnLoadFolders()
         {
             IsBusy = true;
-            await LoadFolders().ContinueWith(_ =>
+            await LoadFolders().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 

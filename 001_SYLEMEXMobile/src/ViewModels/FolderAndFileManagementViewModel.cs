@@ -42,16 +42,17 @@ namespace SYLEMEX.Mobile.ViewModels
             // The command parameter must be a boxed int file id, otherwise this cast throws.
             var fileId = (int)data;
             IsBusy = true;
-            await DownloadFile(fileId).ContinueWith(_ =>
+            await DownloadFile(fileId).ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 
         private async Task DownloadFile(int fileId)
         {
             // The file must already be in Files. If it is not, FirstOrDefault returns null and
-            // reading FileName throws, which the continuation in OnDownloadCommand swallows.
+            // reading FileName throws, which the continuation in OnDownloadCommand shows.
             var result = await FileManagementService.DownloadAndOpenFile(fileId, Files.FirstOrDefault(x => x.FileId == fileId).FileName);
             if (!result.IsSuccess)
             {
@@ -79,9 +80,10 @@ namespace SYLEMEX.Mobile.ViewModels
         private async void OnLoadFiles(int folderId)
         {
             IsBusy = true;
-            await LoadFiles(folderId).ContinueWith(_ =>
+            await LoadFiles(folderId).ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 

@@ -187,9 +187,10 @@ namespace SYLEMEX.Mobile.ViewModels
         private async void SubmitHandler()
         {
             IsBusy = true;
-            await SubmitInvoice().ContinueWith(_ =>
+            await SubmitInvoice().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 

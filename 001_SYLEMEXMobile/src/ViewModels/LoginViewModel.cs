@@ -70,11 +70,11 @@ namespace SYLEMEX.Mobile.ViewModels
 
             EmployeeCode = username;
 
-            // A still-valid token skips the login form. Wait() blocks the constructor until the
-            // navigation task finishes.
+            // A still-valid token skips the login form. The navigation is not waited on, since it
+            // needs the main thread that builds this page.
             if (ApiAccessService.IsValidToken())
             {
-                Shell.Current.GoToAsync("//DashboardPage").Wait();
+                Shell.Current.GoToAsync("//DashboardPage");
             }
         }
 
@@ -90,6 +90,7 @@ namespace SYLEMEX.Mobile.ViewModels
             await Login().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 
@@ -120,8 +121,8 @@ namespace SYLEMEX.Mobile.ViewModels
                 await SecureStorage.SetAsync("Token", response.Token);
                 await SecureStorage.SetAsync("RefreshToken", response.RefreshToken);
                 // The token's role claims are read a second time here. If the token carries no
-                // role claim, a null value is passed to SecureStorage.
-                await SecureStorage.SetAsync("Role", GetRoles(response.Token).FirstOrDefault());
+                // role claim, an empty role is stored, since SecureStorage takes no null value.
+                await SecureStorage.SetAsync("Role", GetRoles(response.Token).FirstOrDefault() ?? string.Empty);
                 await SecureStorage.SetAsync("User", JsonConvert.SerializeObject(response.User));
                 // SaveDeviceInfo catches and logs its own exceptions, so a failure there does not
                 // stop navigation to the dashboard.

@@ -218,7 +218,12 @@ namespace SYLEMEX.Mobile.ViewModels
             // read them.
             await LoadData(chargeId).ContinueWith((t) =>
             {
-                DidMount();
+                // A failed load leaves Services unset and closes the page, so there is nothing to
+                // mount.
+                if (Services != null)
+                {
+                    DidMount();
+                }
                 IsBusy = false;
                 IsAppearing = false;
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -333,7 +338,13 @@ namespace SYLEMEX.Mobile.ViewModels
         public bool IsOtherDisabled
         {
             get => _isOtherDisabled;
-            set => SetProperty(ref _isOtherDisabled, value);
+            set
+            {
+                SetProperty(ref _isOtherDisabled, value);
+                // The two visibility properties read this flag, so they change with it.
+                OnPropertyChanged(nameof(IsRateVisible));
+                OnPropertyChanged(nameof(IsUnitVisible));
+            }
         }
 
         public bool IsRateVisible
@@ -452,8 +463,7 @@ namespace SYLEMEX.Mobile.ViewModels
                         }
                     }
                 }
-                // If any required lookup fails, the page closes. DidMount still runs after this
-                // and would then read data that was never loaded.
+                // If any required lookup fails, the page closes, and OnLoadData skips DidMount.
                 await Application.Current.MainPage.Navigation.PopAsync();
             }
             catch (Exception ex)

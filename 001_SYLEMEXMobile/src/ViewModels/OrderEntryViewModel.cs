@@ -148,7 +148,7 @@ namespace SYLEMEX.Mobile.ViewModels
             // and IsBusy drops only after the jobs are refetched.
             await Submit().ContinueWith(async _ =>
             {
-                await LoadJobs();
+                await LoadJobs().ContinueWith(ShowFault);
                 IsBusy = false;
             });
         }
@@ -279,6 +279,7 @@ namespace SYLEMEX.Mobile.ViewModels
             await LoadData().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 

@@ -52,6 +52,7 @@ namespace SYLEMEX.Mobile.ViewModels
             await LoadJobs().ContinueWith(t =>
             {
                 IsBusy = false;
+                ShowFault(t);
             });
         }
 

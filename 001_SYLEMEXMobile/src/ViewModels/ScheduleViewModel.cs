@@ -202,12 +202,12 @@ namespace SYLEMEX.Mobile.ViewModels
 
         /// <summary>
         /// async void so it can be bound to a Command; IsBusy is cleared in a continuation, so it
-        /// resets even when LoadSchedule faults, though the fault itself is not surfaced here.
+        /// resets even when LoadSchedule faults, and the fault is shown.
         /// </summary>
         private async void OnLoadSchedule()
         {
             IsBusy = true;
-            await LoadSchedule().ContinueWith(t => IsBusy = false);
+            await LoadSchedule().ContinueWith(t => { IsBusy = false; ShowFault(t); });
         }
 
         private async Task LoadSchedule()

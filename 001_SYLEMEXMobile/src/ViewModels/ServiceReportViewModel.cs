@@ -177,8 +177,10 @@ namespace SYLEMEX.Mobile.ViewModels
         private async void LoadServiceReport()
         {
             IsBusy = true;
+            // The setup steps set bound properties, so they run on the main thread.
             await OnLoadServiceReport().ContinueWith(t =>
             {
+                ShowFault(t);
                 InitTimeList();
                 InitTimes();
                 SubmitOrUnSubmitButton();
@@ -191,7 +193,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 SetPhotoCount();
                 IsBusy = false;
 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
 
@@ -221,9 +223,9 @@ namespace SYLEMEX.Mobile.ViewModels
                 DeficiencyForm = photos?.Where(x => x.Contains("DF_")).Select(x => new ImageViewModel { Url = x })?.ToList();
             }
 
-            ServiceReport.PhotosUploaded = Images?.Count != 0;
-            ServiceReport.SignoffUploaded = SignOffOrder?.Count != 0;
-            ServiceReport.DeficiencyFormUploaded = DeficiencyForm?.Count != 0;
+            ServiceReport.PhotosUploaded = Images?.Count > 0;
+            ServiceReport.SignoffUploaded = SignOffOrder?.Count > 0;
+            ServiceReport.DeficiencyFormUploaded = DeficiencyForm?.Count > 0;
             SetPhotoCount();
 
         }

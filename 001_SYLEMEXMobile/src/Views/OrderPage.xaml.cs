@@ -9,7 +9,7 @@ namespace SYLEMEX.Mobile.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderPage : ContentPage
     {
-        private readonly int _userId;
+        private int _userId;
 
         public OrderPage()
         {
@@ -20,7 +20,13 @@ namespace SYLEMEX.Mobile.Views
 
         protected override void OnAppearing()
         {
-            InitializeComponent();
+            // Only a different signed-in user gets a rebuilt page and view model; the same user
+            // keeps the loaded orders and page.
+            if (_userId != App.User.Id)
+            {
+                InitializeComponent();
+                _userId = App.User.Id;
+            }
         }
 
         private async void DataGrid_OnItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -16,6 +16,7 @@ namespace SYLEMEX.Mobile.Views
         readonly Label _upc;
         readonly bool _isDeleteChecked;
         bool _isFlashEnabled;
+        bool _isAutoFocusTimerRunning;
 
         public ScanPage(Label UPC, bool isDeleteChecked)
         {
@@ -69,6 +70,7 @@ namespace SYLEMEX.Mobile.Views
         }
         protected async override void OnDisappearing()
         {
+            _isAutoFocusTimerRunning = false;
             await FlashlightOff();
             base.OnDisappearing();
         }
@@ -89,16 +91,21 @@ namespace SYLEMEX.Mobile.Views
             Device.BeginInvokeOnMainThread(() =>
             {
                 _upc.Text = result.Text;
-                // Each scan starts another repeating timer that never returns false, so autofocus
-                // requests pile up as scans accumulate; the IsScanning check keeps them from
-                // reaching a stopped view.
+                // The first scan starts one repeating autofocus timer, which ends when the page
+                // disappears; a scan after that starts it again. The IsScanning check keeps the
+                // requests from reaching a stopped view.
+                if (_isAutoFocusTimerRunning)
+                {
+                    return;
+                }
+                _isAutoFocusTimerRunning = true;
                 Device.StartTimer(TimeSpan.FromSeconds(2), () =>
                 {
                     if (zxingView.IsScanning)
                     {
                         zxingView.AutoFocus();
                     }
-                    return true;
+                    return _isAutoFocusTimerRunning;
                 });
             });
         }

@@ -8,7 +8,7 @@ namespace SYLEMEX.Mobile.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScheduleInfoPage : ContentPage
     {
-        readonly int _userId;
+        int _userId;
 
         public ScheduleInfoPage()
         {
@@ -25,6 +25,7 @@ namespace SYLEMEX.Mobile.Views
                 // Rebuilding the XAML also creates a fresh ServiceInfoViewModel, so the new user
                 // sees their own data.
                 InitializeComponent();
+                _userId = App.User.Id;
             }
         }
 

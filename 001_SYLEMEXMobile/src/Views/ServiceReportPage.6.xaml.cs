@@ -14,9 +14,11 @@ namespace SYLEMEX.Mobile.Views
             {
                 InitializeComponent();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Navigation.RemovePage(this);
+                // The caller gets the fault, not a half-built page.
+                throw;
             }
         }
 

@@ -6,7 +6,7 @@ namespace SYLEMEX.Mobile.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServiceReportPage : ContentPage
     {
-        private readonly int _userId;
+        private int _userId;
         public ServiceReportPage()
         {
             InitializeComponent();
@@ -21,6 +21,7 @@ namespace SYLEMEX.Mobile.Views
             if (_userId != App.User.Id)
             {
                 InitializeComponent();
+                _userId = App.User.Id;
             }
         }
     }

@@ -30,6 +30,8 @@ namespace SYLEMEX.Mobile.Views
             _upc = UPC;
             _isDeleteChecked = isDeleteChecked;
             Mode.IsToggled = !isDeleteChecked.IsChecked;
+            // The switch may already hold that value, and then no toggle event fired to skip.
+            _isFirstTime = false;
             InitScanEnv();
             Methods.SetSupportBarcodeFormat(BarcodeFormats.All);
             On<iOS>().SetUseSafeArea(true);
@@ -110,8 +112,8 @@ namespace SYLEMEX.Mobile.Views
 
         private void Mode_OnToggled(object sender, ToggledEventArgs e)
         {
-            // The constructor sets Mode.IsToggled, which fires this handler once; skipping that
-            // first call keeps the caller's checkbox from being flipped on open.
+            // The constructor sets Mode.IsToggled, which fires this handler once when the value
+            // changes; skipping that call keeps the caller's checkbox from being flipped on open.
             if (!_isFirstTime)
             {
                 _isDeleteChecked.IsChecked = !_isDeleteChecked.IsChecked;

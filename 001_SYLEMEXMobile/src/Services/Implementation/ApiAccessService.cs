@@ -189,9 +189,11 @@ namespace SYLEMEX.Mobile.Services.Implementation
                     throw new System.AccessViolationException($"Unable refresh token. Status:{response.StatusCode}");
                 }
                 var tokenResponse = JsonConvert.DeserializeObject<RefreshTokenRqRs>(await response.Content.ReadAsStringAsync());
-                // Both tokens are replaced together with the server's reply.
+                // Both tokens are replaced together with the server's reply, and the shared client
+                // sends the new one from now on.
                 App.Token = tokenResponse.Token;
                 App.RefreshToken = tokenResponse.RefreshToken;
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", App.Token);
             }
         }
 

@@ -42,8 +42,9 @@ namespace SYLEMEX.Mobile.Services.Implementation
                 using (FileStream fs = new FileStream(filePath, FileMode.Create))
                 {
                     await fs.WriteAsync(data, 0, data.Length);
-                    // The file is opened while the stream is still open, so the viewer is started
-                    // before the handle is released.
+                    // The stream is closed before the viewer starts, so the whole file is on disk
+                    // and no handle is held.
+                    fs.Close();
                     await FilesService.OpenFile(filePath);
 
                     return true;

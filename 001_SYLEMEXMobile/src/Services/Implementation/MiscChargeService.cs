@@ -43,7 +43,7 @@ namespace SYLEMEX.Mobile.Services.Implementation
             {
                 foreach (int id in jobIds)
                 {
-                    sb.Append($"jobIds=" + string.Join(",", id));
+                    sb.Append($"jobIds={id}&");
                 }
             }
 
