@@ -32,6 +32,19 @@ namespace SYLEMEX.Mobile.Tests
         }
 
         [Fact]
+        public void OrdersThatCannotLoadSaySo()
+        {
+            using (var session = new Session(tokenLifetimeSeconds: 1))
+            {
+                session.SignIn();
+                System.Threading.Thread.Sleep(1500);
+                session.Store.RefreshTokens.Clear();
+                Assert.Contains("** alert: Error | Something went wrong.", session.Do("tap Orders", "wait"));
+                session.Do("answer OK");
+            }
+        }
+
+        [Fact]
         public void OrderEntryAddsUpdatesAndDeletesLines()
         {
             using (var session = new Session())
