@@ -26,10 +26,10 @@ namespace SYLEMEX.Mobile.Behaviours
             // Empty or whitespace text is accepted without checks.
             if (!string.IsNullOrWhiteSpace(args.NewTextValue))
             {
-                var isNumber = int.TryParse(args.NewTextValue, out var intNum);
+                var isNumber = int.TryParse(args.NewTextValue, out var parsedValue);
                 // Min is never checked. Digits only, so a minus sign is rejected. A value beyond
                 // int range fails TryParse.
-                bool isValid = args.NewTextValue.ToCharArray().All(char.IsDigit) && isNumber && (intNum <= Max);
+                bool isValid = args.NewTextValue.ToCharArray().All(char.IsDigit) && isNumber && (parsedValue <= Max);
 
                 ((Entry)sender).Text = isValid ? args.NewTextValue : args.NewTextValue.Remove(args.NewTextValue.Length - 1);
             }

@@ -10,8 +10,8 @@ namespace SYLEMEX.Mobile.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // The cast throws if the bound value is null or not an ApprovalStatus.
-            var retVal = (ApprovalStatus) value;
-            switch (retVal)
+            var status = (ApprovalStatus) value;
+            switch (status)
             {
                 case ApprovalStatus.ApprovedAutomatically:
                     return "thumbs_up_solid.png";

@@ -15,7 +15,7 @@ namespace SYLEMEX.Mobile.Converters
             if (value is IEnumerable<CompletedServicesModel> jobs && jobs.Any())
             {
                 // A blank first entry with no job lets a picker show "nothing selected".
-                var orderedList = new List<JobWrapper>
+                var jobItems = new List<JobWrapper>
                 {
                     new JobWrapper
                     {
@@ -24,14 +24,14 @@ namespace SYLEMEX.Mobile.Converters
                     }
                 };
             
-                orderedList.AddRange(jobs.Select(x => new JobWrapper
+                jobItems.AddRange(jobs.Select(x => new JobWrapper
                 {
                     OriginalJob = x,
                     DisplayText = x.JobNumber + " - " + x.Description
                 }));
                 
                 // ToList makes a second copy of a list that is already built.
-                return orderedList.ToList();
+                return jobItems.ToList();
             }
 
             return null;

@@ -54,17 +54,17 @@ namespace SYLEMEX.Mobile.Converters
                 var sign = number < 0 ? -1 : 1;
                 number *= sign;
                 var hourPart = Math.Floor(number);
-                decimal n = number - hourPart;
-                decimal num = 1m / 60m;
+                decimal fraction = number - hourPart;
+                decimal oneMinute = 1m / 60m;
                 // Rounds the fraction to the nearest minute. 2.9999 gives 60 minutes, which is
                 // carried into the hour, so it shows as "03:00".
-                n = num * Math.Round(n / num);
-                if (Math.Floor(n * 60m) >= 60)
+                fraction = oneMinute * Math.Round(fraction / oneMinute);
+                if (Math.Floor(fraction * 60m) >= 60)
                 {
                     hourPart++;
-                    n = 0;
+                    fraction = 0;
                 }
-                string minutePartStr = $"{Math.Floor(n * 60m)}";
+                string minutePartStr = $"{Math.Floor(fraction * 60m)}";
                 if (minutePartStr.Length < 2)
                 {
                     minutePartStr = "0" + minutePartStr;

@@ -199,34 +199,34 @@ namespace SYLEMEX.Mobile.ViewModels
             // set, the whole week shows empty day lists rather than partial data.
             if (result.All(x => x.StatusCode == default(HttpStatusCode)))
             {
-                foreach (var r in result)
+                foreach (var service in result)
                 {
                     // A service goes under its estimated date when there is one, otherwise under
                     // its earliest date. Only the weekday is used, so a date outside the week
                     // still lands in a column.
-                    var date = r.ServiceConfirmation.EstimatedDate ?? r.EarliestDate;
+                    var date = service.ServiceConfirmation.EstimatedDate ?? service.EarliestDate;
                     switch ((int)date.DayOfWeek)
                     {
                         case (int)DayOfWeek.Monday:
-                            mondayServices.Add(r);
+                            mondayServices.Add(service);
                             break;
                         case (int)DayOfWeek.Tuesday:
-                            tuesdayServices.Add(r);
+                            tuesdayServices.Add(service);
                             break;
                         case (int)DayOfWeek.Wednesday:
-                            wednesdayServices.Add(r);
+                            wednesdayServices.Add(service);
                             break;
                         case (int)DayOfWeek.Thursday:
-                            thursdayServices.Add(r);
+                            thursdayServices.Add(service);
                             break;
                         case (int)DayOfWeek.Friday:
-                            fridayServices.Add(r);
+                            fridayServices.Add(service);
                             break;
                         case (int)DayOfWeek.Saturday:
-                            saturdayServices.Add(r);
+                            saturdayServices.Add(service);
                             break;
                         case (int)DayOfWeek.Sunday:
-                            sundayServices.Add(r);
+                            sundayServices.Add(service);
                             break;
                         // DayOfWeek has only seven values, all handled above, so this branch is
                         // never reached.

@@ -102,12 +102,12 @@ namespace SYLEMEX.Mobile.ViewModels
         /// </summary>
         private async Task PreviewInvoice()
         {
-            var model = await ChargesService.GetInvoiceByIdPreview(InvoiceId.Value);
+            var response = await ChargesService.GetInvoiceByIdPreview(InvoiceId.Value);
 
-            if (model.StatusCode != HttpStatusCode.OK)
+            if (response.StatusCode != HttpStatusCode.OK)
             {
                 await Application.Current.MainPage.DisplayAlert(
-                    AlertString.Error, model.ErrorMessage, AlertString.Ok);
+                    AlertString.Error, response.ErrorMessage, AlertString.Ok);
                 // On failure the page is popped without animation, so the user never sees an empty
                 // preview.
                 await Application.Current.MainPage.Navigation.PopAsync(false);
@@ -116,25 +116,25 @@ namespace SYLEMEX.Mobile.ViewModels
             {
                 // Dates are corrected before the property is set, so the bound view never shows
                 // the raw values.
-                CorrectInvoiceData(model.Invoices);
-                PreviewInvoiceModels = model.Invoices;
+                CorrectInvoiceData(response.Invoices);
+                PreviewInvoiceModels = response.Invoices;
             }
         }
 
         private async Task PreviewPreliminaryInvoice()
         {
-            var model = await ChargesService.GetPreliminaryInvoices(ChargeFilterModel);
+            var response = await ChargesService.GetPreliminaryInvoices(ChargeFilterModel);
 
-            if (model.StatusCode != HttpStatusCode.OK)
+            if (response.StatusCode != HttpStatusCode.OK)
             {
                 await Application.Current.MainPage.DisplayAlert(
-                    AlertString.Error, model.ErrorMessage, AlertString.Ok);
+                    AlertString.Error, response.ErrorMessage, AlertString.Ok);
                 await Application.Current.MainPage.Navigation.PopAsync(false);
             }
             else
             {
-                CorrectInvoiceData(model.Invoices);
-                PreviewInvoiceModels = model.Invoices;
+                CorrectInvoiceData(response.Invoices);
+                PreviewInvoiceModels = response.Invoices;
             }
         }
 
@@ -198,7 +198,7 @@ namespace SYLEMEX.Mobile.ViewModels
         {
             // A fresh filter is built from the stored one, but the merchandiser is always taken
             // from the signed-in user rather than from the filter.
-            var model = new ChargeFilterModel
+            var filter = new ChargeFilterModel
             {
                 FromDate = ChargeFilterModel.FromDate,
                 ToDate = ChargeFilterModel.ToDate,
@@ -206,7 +206,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 JobId = ChargeFilterModel.JobId
             };
 
-            var result = await ChargesService.SubmitInvoice(model);
+            var result = await ChargesService.SubmitInvoice(filter);
 
             // Submission counts as successful only on 201 Created; a 200 is treated as an error.
             if (result.StatusCode != HttpStatusCode.Created)
@@ -241,18 +241,18 @@ namespace SYLEMEX.Mobile.ViewModels
         /// and other charges take ChargeDate. For example, a row with no MiscChargeID and
         /// ChargeDate 5 March gets DateEntered 5 March.
         /// </summary>
-        private static void SetChargeDate(MerchandiserInvoiceData d)
+        private static void SetChargeDate(MerchandiserInvoiceData charge)
         {
-            var chargeDate = d.MiscChargeID.HasValue ? d.DateEntered : d.ChargeDate;
+            var chargeDate = charge.MiscChargeID.HasValue ? charge.DateEntered : charge.ChargeDate;
 
             // A miscellaneous row with no entry date (DateTime's default) falls back to
             // ChargeDate.
             if (chargeDate == default(DateTime))
             {
-                chargeDate = d.ChargeDate;
+                chargeDate = charge.ChargeDate;
             }
 
-            d.DateEntered = chargeDate;
+            charge.DateEntered = chargeDate;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace SYLEMEX.Mobile.ViewModels
         private IEnumerable<CompletedServicesModel> _jobs;
         private JobWrapper _selectedJob;
 
-        public Command LoadInvoicesHandler { get; }
+        public Command LoadInvoicesCommand { get; }
 
         public JobWrapper SelectedJob
         {
@@ -79,7 +79,7 @@ namespace SYLEMEX.Mobile.ViewModels
             // 31 January.
             ToDate = FromDate.AddMonths(3).AddDays(-1);
 
-            LoadInvoicesHandler = new Command(OnLoadInvoices);
+            LoadInvoicesCommand = new Command(OnLoadInvoices);
 
             // Both loads start without being awaited and share IsBusy, so whichever finishes first
             // clears the busy flag while the other may still be running.

@@ -140,8 +140,8 @@ namespace SYLEMEX.Mobile.ViewModels
             {
                 // ChargeId must have a value here. Only a status of NoContent counts as a
                 // successful delete.
-                var isSuccess = await MiscChargeService.DeleteCharge(ChargeId.Value);
-                if (isSuccess.StatusCode == HttpStatusCode.NoContent)
+                var response = await MiscChargeService.DeleteCharge(ChargeId.Value);
+                if (response.StatusCode == HttpStatusCode.NoContent)
                 {
                     await Application.Current.MainPage.DisplayToastAsync(AlertString.EntityDeleted, 3000);
                     await Task.Delay(200);
@@ -149,7 +149,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 }
                 else
                 {
-                    await Application.Current.MainPage.DisplayToastAsync(isSuccess.ErrorMessage, 3000);
+                    await Application.Current.MainPage.DisplayToastAsync(response.ErrorMessage, 3000);
                 }
             }
         }
@@ -184,17 +184,17 @@ namespace SYLEMEX.Mobile.ViewModels
 
             // A create can answer Created and an edit can answer OK. Both count as success below,
             // and any other status shows the returned error message.
-            var isSuccess = IsNewCharge ? 
+            var response = IsNewCharge ? 
                 await MiscChargeService.CreateCharge(MiscCharges) : 
                 await MiscChargeService.EditCharge(ChargeId.Value, MiscCharges);
 
-            if (isSuccess.StatusCode == HttpStatusCode.OK)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 await Application.Current.MainPage.DisplayToastAsync(AlertString.SuccessUpdate, 3000);
                 await Task.Delay(200);
                 await Application.Current.MainPage.Navigation.PopAsync();
             }
-            else if (isSuccess.StatusCode == HttpStatusCode.Created)
+            else if (response.StatusCode == HttpStatusCode.Created)
             {
                 await Application.Current.MainPage.DisplayToastAsync(AlertString.SuccessCreate, 3000);
                 await Task.Delay(200);
@@ -202,7 +202,7 @@ namespace SYLEMEX.Mobile.ViewModels
             }
             else
             {
-                await Application.Current.MainPage.DisplayAlert(AlertString.Error, isSuccess.ErrorMessage, AlertString.Ok);
+                await Application.Current.MainPage.DisplayAlert(AlertString.Error, response.ErrorMessage, AlertString.Ok);
             }
         }
 
@@ -250,12 +250,12 @@ namespace SYLEMEX.Mobile.ViewModels
         public LabelValueModel ChargeTypeSelected
         {
             get => _chargeTypeSelected;
-            set => SetProperty(ref _chargeTypeSelected, value, nameof(ChargeTypeSelected), OnChargeChargeType);
+            set => SetProperty(ref _chargeTypeSelected, value, nameof(ChargeTypeSelected), OnChargeTypeSelected);
         }
         
-        private void OnChargeChargeType()
+        private void OnChargeTypeSelected()
         {
-            OnChargeChargeType(false);
+            OnChargeTypeSelected(false);
         }
 
         public MiscChargeView MiscCharges
@@ -423,10 +423,10 @@ namespace SYLEMEX.Mobile.ViewModels
                 // charge id is passed in both cases.
                 var completedServicesTask = MiscChargeService.GetRecentServices(IsNewCharge ? null : (int?)App.User.Id, chargeId);
 
-                MiscChargeServiceResponseModel miscCharge = null;
+                MiscChargeServiceResponseModel miscChargeResponse = null;
                 if (chargeId != null)
                 {
-                    miscCharge = await MiscChargeService.GetMiscChargeById(chargeId.Value);
+                    miscChargeResponse = await MiscChargeService.GetMiscChargeById(chargeId.Value);
                 }
                 // Both sets of tasks were started above, so they run side by side. These awaits
                 // only gather them before the results are read.
@@ -437,7 +437,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 {
                     // The stored charge only counts when editing. For a new charge its lookup
                     // result is ignored.
-                    if (IsNewCharge || miscCharge == null || miscCharge.StatusCode == HttpStatusCode.OK)
+                    if (IsNewCharge || miscChargeResponse == null || miscChargeResponse.StatusCode == HttpStatusCode.OK)
                     {
                         if (miscChargeTypeTask.Result.StatusCode == HttpStatusCode.OK &&
                             miscChargeRatesTask.Result.StatusCode == HttpStatusCode.OK &&
@@ -452,7 +452,7 @@ namespace SYLEMEX.Mobile.ViewModels
                                 ServiceIds = new List<int>(),
                                 MiscChargeId = 4,
                                 TravelChargeTypeId = 145
-                            } : Mapper.Map<MiscChargeView>(miscCharge.MiscCharge);
+                            } : Mapper.Map<MiscChargeView>(miscChargeResponse.MiscCharge);
                             MiscChargeTypes = miscChargeTypeTask.Result.MiscChargeTypes;
                             MiscChargeRates = miscChargeRatesTask.Result.Rates;
                             // The same service can come back more than once, so only the first row
@@ -533,7 +533,7 @@ namespace SYLEMEX.Mobile.ViewModels
             ChargeTypeHandler();
             if (IsNewCharge)
             {
-                OnChargeChargeType(true);
+                OnChargeTypeSelected(true);
             }
         }
 
@@ -602,7 +602,7 @@ namespace SYLEMEX.Mobile.ViewModels
 
         private void MiscChargeNameHandler()
         {
-            // This sets ChargeTypeSelected, which also fires OnChargeChargeType. Once the first
+            // This sets ChargeTypeSelected, which also fires OnChargeTypeSelected. Once the first
             // load is over, that resets the units to zero.
             ChargeTypeSelected = ChargeTypeOptions.FirstOrDefault(x => x.Value == MiscCharges.TravelChargeTypeId);
 
@@ -675,7 +675,7 @@ namespace SYLEMEX.Mobile.ViewModels
             }
         }
         
-        private async void OnChargeChargeType(bool isNewMount = false)
+        private async void OnChargeTypeSelected(bool isNewMount = false)
         {
             // While the first load is running, changes to the selected charge type must not reset
             // units or amounts taken from the stored charge. Only DidMount passes isNewMount to

@@ -260,7 +260,7 @@ namespace SYLEMEX.Mobile.ViewModels
 
                 // The camera settings are restored after every attempt on iOS, including failed
                 // and rejected ones.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     AVCaptureDeviceService.RestoreCameraSettings();
                 }

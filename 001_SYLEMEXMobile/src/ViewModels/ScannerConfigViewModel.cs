@@ -154,24 +154,24 @@ namespace SYLEMEX.Mobile.ViewModels
         /// </summary>
         private bool? ToBoolValue(string key)
         {
-            var val = SecureStorage.GetAsync(key).Result;
-            return val == "null"
+            var storedValue = SecureStorage.GetAsync(key).Result;
+            return storedValue == "null"
                 ? (bool?)null
-                : Convert.ToBoolean(val);
+                : Convert.ToBoolean(storedValue);
         }
 
         /// <summary>
         /// Nulls are stored as the literal "null" so the reader can tell an unset value apart from
         /// a default.
         /// </summary>
-        private void SetValue(string name, int? val, int defaultValue)
-            => SecureStorage.SetAsync(name, val == null
+        private void SetValue(string name, int? value, int defaultValue)
+            => SecureStorage.SetAsync(name, value == null
                 ? "null"
-                : val < defaultValue ? defaultValue.ToString() : val.Value.ToString())
+                : value < defaultValue ? defaultValue.ToString() : value.Value.ToString())
                 .Wait();
 
-        private void SetValue(string name, bool? val)
-           => SecureStorage.SetAsync(name, val == null ? "null" : val.Value.ToString())
+        private void SetValue(string name, bool? value)
+           => SecureStorage.SetAsync(name, value == null ? "null" : value.Value.ToString())
                .Wait();
 
         /// <summary>

@@ -82,10 +82,10 @@ namespace SYLEMEX.Mobile.ViewModels
             set => SetProperty(ref _isFilterExpanded, value);
         }
 
-        public bool ColumnSortAskDesc
+        public bool ColumnSortDesc
         {
-            get => _columnSortAskDesc;
-            set => SetProperty(ref _columnSortAskDesc, value);
+            get => _columnSortDesc;
+            set => SetProperty(ref _columnSortDesc, value);
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace SYLEMEX.Mobile.ViewModels
         private bool _isFilterExpanded;
         private int _pageNumber;
         private int _totalPages;
-        private bool _columnSortAskDesc;
+        private bool _columnSortDesc;
 
         #region Data Binding
         public Retailer SelectedRetailer
@@ -274,7 +274,7 @@ namespace SYLEMEX.Mobile.ViewModels
                     // The API expects camel-case keys, e.g. "StoreNumber" becomes "storeNumber".
                     getScheduleRequest.SortOptions = new Dictionary<string, bool>
                     {
-                        { colName.FirstCharacterToLowerCase(), ColumnSortAskDesc }
+                        { colName.FirstCharacterToLowerCase(), ColumnSortDesc }
                     };
                 }
             }

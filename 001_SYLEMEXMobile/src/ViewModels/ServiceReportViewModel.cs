@@ -37,7 +37,7 @@ namespace SYLEMEX.Mobile.ViewModels
         private decimal? _billable;
         private IServiceReportService ServiceReportService { get => DependencyService.Get<IServiceReportService>(); }
         private bool _isSubmitVisible;
-        private bool _isVisibleUnSubmitIsVisible;
+        private bool _isSubmitOrUnSubmitVisible;
         private bool _isVisibleSignOffOrder;
         private bool _isVisibleDeficiencyForm;
         private int _photoCount;
@@ -156,7 +156,7 @@ namespace SYLEMEX.Mobile.ViewModels
             set => SetProperty(ref _isSubmitVisible, value);
         }
 
-        public bool IsVisibleUnSubmitIsVisible { get => _isVisibleUnSubmitIsVisible; set => SetProperty(ref _isVisibleUnSubmitIsVisible, value); }
+        public bool IsSubmitOrUnSubmitVisible { get => _isSubmitOrUnSubmitVisible; set => SetProperty(ref _isSubmitOrUnSubmitVisible, value); }
         public bool IsVisibleSignOffOrder { get => _isVisibleSignOffOrder; set => SetProperty(ref _isVisibleSignOffOrder, value); }
         public bool IsVisibleDeficiencyForm { get => _isVisibleDeficiencyForm; set => SetProperty(ref _isVisibleDeficiencyForm, value); }
         public int PhotoCount { get => _photoCount; set => SetProperty(ref _photoCount, value); }
@@ -262,9 +262,9 @@ namespace SYLEMEX.Mobile.ViewModels
         {
             if (SelectedTimeIn != null && SelectedTimeOut != null)
             {
-                DateTime timein = DateTime.Parse(ConvertTime12To24(SelectedTimeIn));
-                DateTime timeout = DateTime.Parse(ConvertTime12To24(SelectedTimeOut));
-                if (DateTime.Compare(timein, timeout) >= 0)
+                DateTime timeIn = DateTime.Parse(ConvertTime12To24(SelectedTimeIn));
+                DateTime timeOut = DateTime.Parse(ConvertTime12To24(SelectedTimeOut));
+                if (DateTime.Compare(timeIn, timeOut) >= 0)
                 {
                     _ = Application.Current.MainPage.DisplayAlert(Resources.AlertString.Error, Resources.AlertString.InvalidTimeInTimeOutRangeError, Resources.AlertString.Ok);
                     return false;
@@ -305,13 +305,13 @@ namespace SYLEMEX.Mobile.ViewModels
         {
             var popup = new Views.Popup.CommentEntryPopUp();
 
-            var sr = ServiceReport.Details.FirstOrDefault(d => d.ReportDetailID == detailId);
+            var reportDetail = ServiceReport.Details.FirstOrDefault(d => d.ReportDetailID == detailId);
 
-            if (sr == null || !sr.AllowComments)
+            if (reportDetail == null || !reportDetail.AllowComments)
             {
                 return;
             }
-            popup.BindingContext = new ViewModels.Popup.CommentEntryPopup() { ReportDetail = sr, Comment = sr?.Comments };
+            popup.BindingContext = new ViewModels.Popup.CommentEntryPopup() { ReportDetail = reportDetail, Comment = reportDetail?.Comments };
             await PopupNavigation.Instance.PushAsync(popup);
         }
 
@@ -380,15 +380,15 @@ namespace SYLEMEX.Mobile.ViewModels
         /// The command parameter is the server path of the file to delete. Photos are refreshed
         /// only when the delete returns OK.
         /// </summary>
-        private async void RemovePicture(object obj)
+        private async void RemovePicture(object photoPath)
         {
-            var response = await Application.Current.MainPage.DisplayActionSheet(Resources.AlertString.DeleteFile, "", "", Resources.AlertString.Yes, Resources.AlertString.No);
-            if (response == Resources.AlertString.Yes)
+            var choice = await Application.Current.MainPage.DisplayActionSheet(Resources.AlertString.DeleteFile, "", "", Resources.AlertString.Yes, Resources.AlertString.No);
+            if (choice == Resources.AlertString.Yes)
             {
 
                 var result = await ServiceReportService.DeletePhoto(new Models.ApiRequests.ServiceReport.PhotoRequestModel()
                 {
-                    Path = obj as string,
+                    Path = photoPath as string,
                     ServiceId = ServiceReport.ServiceId
                 });
                 if (result.StatusCode == HttpStatusCode.OK)
@@ -431,7 +431,7 @@ namespace SYLEMEX.Mobile.ViewModels
                     return;
                 }
 
-                var success = Enum.TryParse<FileUploadType>(type as string, out var fileType);
+                Enum.TryParse<FileUploadType>(type as string, out var fileType);
                 var imageUploadRequests = mediaFiles.Select(file => new ImageUploadModel()
                 {
                     Image = file.GetStream(),
@@ -489,7 +489,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 });
 
 
-                var success = Enum.TryParse<FileUploadType>(type as string, out var fileType);
+                Enum.TryParse<FileUploadType>(type as string, out var fileType);
                 if (file == null)
                 {
                     return;
@@ -565,7 +565,7 @@ namespace SYLEMEX.Mobile.ViewModels
             {
                 return;
             }
-            IsVisibleUnSubmitIsVisible = SubmitOrUnSubmit == "UnSubmit" && !Mobile.Helpers.RoleHelper.IsInRole(new string[] { "Admin", "AccountManager" }) ? false : true;
+            IsSubmitOrUnSubmitVisible = SubmitOrUnSubmit == "UnSubmit" && !Mobile.Helpers.RoleHelper.IsInRole(new string[] { "Admin", "AccountManager" }) ? false : true;
         }
 
         /// <summary>
@@ -668,14 +668,14 @@ namespace SYLEMEX.Mobile.ViewModels
             }
             var timeIn = SelectedTimeIn == null ? 0 : TimeStringToFloat(ConvertTime12To24(SelectedTimeIn));
             var timeOut = SelectedTimeOut == null ? 0 : TimeStringToFloat(ConvertTime12To24(SelectedTimeOut));
-            var bill = timeOut - timeIn;
-            if (bill < 0)
+            var billableHours = timeOut - timeIn;
+            if (billableHours < 0)
             {
                 Billable = 0;
                 ServiceReport.BillableHours = Billable;
                 return;
             }
-            Billable = bill;
+            Billable = billableHours;
             ServiceReport.BillableHours = Billable;
         }
 
@@ -753,7 +753,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 _times.RemoveRange(0, _times.Count);
                 // 360 minutes is 6:00 AM. The loop stops before 1440, which is midnight.
                 int counter = 360;
-                string[] ampmArray = new string[] { " AM", " PM" };
+                string[] amPmSuffixes = new string[] { " AM", " PM" };
                 var index = 0;
                 while (counter < 1440)
                 {
@@ -761,13 +761,13 @@ namespace SYLEMEX.Mobile.ViewModels
                     var minutePart = counter % 60;
                     // Converts the 24-hour value to a 12-hour clock. Hour 0 or 12 becomes 12. For
                     // counter 780, hourPart is 13, the clock hour is 1 and the suffix is PM.
-                    var amPmPart = hourPart % 12M;
-                    if (amPmPart == 0) amPmPart = 12;
-                    var hourPartString = (amPmPart).ToString(System.Globalization.CultureInfo.InvariantCulture).GetLast(2);
+                    var clockHour = hourPart % 12M;
+                    if (clockHour == 0) clockHour = 12;
+                    var hourPartString = (clockHour).ToString(System.Globalization.CultureInfo.InvariantCulture).GetLast(2);
                     var minutesPartString = ("0" + minutePart).GetLast(2);
                     // Hours 0 to 11 pick " AM" and hours 12 to 23 pick " PM". Counter never
                     // reaches 1440, so the index stays within the array.
-                    var amPm = ampmArray[(int)Math.Floor(hourPart / 12M)];
+                    var amPm = amPmSuffixes[(int)Math.Floor(hourPart / 12M)];
                     var result = $"{hourPartString}:{minutesPartString}{amPm}";
                     if (result.Length < 5)
                     {
@@ -826,24 +826,24 @@ namespace SYLEMEX.Mobile.ViewModels
         /// Converts a picker entry such as "hh:mm AM" to a 24-hour "H:mm" string. Examples: "12:15
         /// AM" gives "00:15", "12:30 PM" gives "12:30" and "01:45 PM" gives "13:45". AM hours other
         /// than 12 keep their text as shown. The input must contain a space followed by AM or PM,
-        /// or indexing Arr[1] throws.
+        /// or indexing parts[1] throws.
         /// </summary>
         private string ConvertTime12To24(string time12h)
         {
-            string[] Arr = time12h.Split(' ');
-            string[] timeArr = Arr[0].Split(':');
+            string[] parts = time12h.Split(' ');
+            string[] hourAndMinute = parts[0].Split(':');
             // Twelve is mapped to zero first, so that adding 12 for PM turns 12 PM into 12 and
             // leaves 12 AM as 0.
-            if (timeArr[0] == "12")
+            if (hourAndMinute[0] == "12")
             {
-                timeArr[0] = "00";
+                hourAndMinute[0] = "00";
             }
-            if (Arr[1] == "PM")
+            if (parts[1] == "PM")
             {
-                timeArr[0] = (int.Parse(timeArr[0]) + 12).ToString();
+                hourAndMinute[0] = (int.Parse(hourAndMinute[0]) + 12).ToString();
             }
 
-            return timeArr[0] + ":" + timeArr[1];
+            return hourAndMinute[0] + ":" + hourAndMinute[1];
         }
 
         private string ConvertTimeToString(decimal number)
@@ -884,16 +884,15 @@ namespace SYLEMEX.Mobile.ViewModels
         private decimal TimeStringToFloat(string time)
         {
             var lastIndex = time.LastIndexOf(' ');
-            string tmpTime = time;
+            string timeText = time;
             if (lastIndex > -1)
             {
-                tmpTime = time.Substring(0, (time.Length - lastIndex) + 1);
+                timeText = time.Substring(0, (time.Length - lastIndex) + 1);
             }
-            string[] tmpTimeArray1 = tmpTime.Split(':');
-            var tmpTimeHour = int.Parse(tmpTimeArray1[0]);
-            var tmpTimeMinute = tmpTimeArray1.Length > 1 ? int.Parse(tmpTimeArray1[1]) : 0;
-            var intervalMin = (decimal)tmpTimeHour + ((decimal)tmpTimeMinute / 60M);
-            return intervalMin;
+            string[] timeParts = timeText.Split(':');
+            var hour = int.Parse(timeParts[0]);
+            var minute = timeParts.Length > 1 ? int.Parse(timeParts[1]) : 0;
+            return hour + (minute / 60M);
         }
 
 

@@ -19,15 +19,15 @@ namespace SYLEMEX.Mobile.Views
         {
             // SelectedItem is null when the selection clears, and the pattern then skips
             // navigation.
-            if((e.SelectedItem as Folder) is Folder folder)
+            if (e.SelectedItem is Folder folder)
             {
                 var viewModel = new FolderAndFileManagementViewModel(folder.FolderId);
-                var NextPage = new FolderAndFileManagementPage
+                var nextPage = new FolderAndFileManagementPage
                 {
                     BindingContext = viewModel
                 };
                 // Pushes onto the navigation stack of the app's MainPage, not this page's own.
-                await Application.Current.MainPage.Navigation.PushAsync(NextPage);
+                await Application.Current.MainPage.Navigation.PushAsync(nextPage);
             }
         }
         protected override void OnAppearing()

@@ -18,10 +18,10 @@ namespace SYLEMEX.Mobile.Views
         bool _isFlashEnabled;
         bool _isAutoFocusTimerRunning;
 
-        public ScanPage(Label UPC, bool isDeleteChecked)
+        public ScanPage(Label upc, bool isDeleteChecked)
         {
             InitializeComponent();
-            _upc = UPC;
+            _upc = upc;
             _isDeleteChecked = isDeleteChecked;
             InitScanEnv();
         }
@@ -126,7 +126,7 @@ namespace SYLEMEX.Mobile.Views
                 #region iOS
                 // iOS drives the torch through Xamarin.Essentials and tracks its state here;
                 // Android toggles it through the scanner view's own camera.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     if (_isFlashEnabled)
                     {
@@ -140,7 +140,7 @@ namespace SYLEMEX.Mobile.Views
                 }
                 #endregion
                 #region Android
-                else if (Device.RuntimePlatform == "Android")
+                else if (Device.RuntimePlatform == Device.Android)
                 {
                     zxingView.ToggleTorch();
                 }

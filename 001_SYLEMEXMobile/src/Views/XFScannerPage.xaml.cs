@@ -24,10 +24,10 @@ namespace SYLEMEX.Mobile.Views
         private readonly CheckBox _isDeleteChecked;
         private bool _isFirstTime = true;
 
-        public XFScannerPage(Label UPC, CheckBox isDeleteChecked)
+        public XFScannerPage(Label upc, CheckBox isDeleteChecked)
         {
             InitializeComponent();
-            _upc = UPC;
+            _upc = upc;
             _isDeleteChecked = isDeleteChecked;
             Mode.IsToggled = !isDeleteChecked.IsChecked;
             // The switch may already hold that value, and then no toggle event fired to skip.
@@ -41,8 +41,8 @@ namespace SYLEMEX.Mobile.Views
         {
             // A missing key gives an empty string, which deserializes to null, so the interval
             // falls back to 1500 ms.
-            ScanningConfigWithEnum c = JsonConvert.DeserializeObject<ScanningConfigWithEnum>(await SecureStorage.GetAsync("ScannerConfig") ?? string.Empty);
-            Camera.ScanInterval = c?.DelayBetweenContinuousScans ?? 1500;
+            ScanningConfigWithEnum config = JsonConvert.DeserializeObject<ScanningConfigWithEnum>(await SecureStorage.GetAsync("ScannerConfig") ?? string.Empty);
+            Camera.ScanInterval = config?.DelayBetweenContinuousScans ?? 1500;
         }
 
         private void InitScanEnv()
@@ -73,12 +73,11 @@ namespace SYLEMEX.Mobile.Views
         /// </summary>
         private void CameraView_OnDetected(object sender, OnDetectedEventArg e)
         {
-            List<BarcodeResult> barcodeResults = e.BarcodeResults;
-            var res = barcodeResults[0].DisplayValue;
+            var upc = e.BarcodeResults[0].DisplayValue;
             // UI writes must run on the main thread because detection events may arrive off it.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                _upc.Text = res;
+                _upc.Text = upc;
                 // Holds a 5000 ms pause before scanning resumes, so the same barcode is not
                 // written again at once. In manual mode this sets IsScanning to false, so each
                 // press of the scan button reads one code.

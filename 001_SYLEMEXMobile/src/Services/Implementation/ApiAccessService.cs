@@ -209,10 +209,10 @@ namespace SYLEMEX.Mobile.Services.Implementation
             var handler = new JwtSecurityTokenHandler();
             // Parses App.Token without checking its signature, only to read the expiry; a
             // malformed token throws here.
-            var jsonToken = handler.ReadJwtToken(App.Token);
+            var jwtToken = handler.ReadJwtToken(App.Token);
 
             // Expiry is compared in UTC; a token expiring exactly now counts as invalid.
-            return jsonToken.ValidTo > DateTime.UtcNow;
+            return jwtToken.ValidTo > DateTime.UtcNow;
         }
         #endregion
     }

@@ -56,7 +56,7 @@ namespace SYLEMEX.Mobile.Services.Implementation
                     // Where is lazy, so SubFolders is re-evaluated over the same list each time it
                     // is enumerated; entries without a matching parent are left only at the top
                     // level.
-                    folder.SubFolders = folders.Where(f => f.ParentId == folder.FolderId);
+                    folder.SubFolders = folders.Where(child => child.ParentId == folder.FolderId);
                 }
 
                 return folders;

@@ -135,13 +135,12 @@ namespace SYLEMEX.Mobile.Services.Implementation
                 
                 if (msg.IsSuccessStatusCode)
                 {
-                    var response = new ResponseObject
+                    return new ResponseObject
                     {
                         IsSuccess = msg.IsSuccessStatusCode,
                         Data = await msg.Content.ReadAsStringAsync(),
                         StatusCode = msg.StatusCode
                     };
-                    return response;
                 }
 
                 // The body is read and logged here, before the branches; the NotFound branch
@@ -211,18 +210,18 @@ namespace SYLEMEX.Mobile.Services.Implementation
                     return errorContent?.Trim('"');
                 }
 
-                var err = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, object>>(errorContent);
-                if (err.ContainsKey("errors"))
+                var errorBody = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, object>>(errorContent);
+                if (errorBody.ContainsKey("errors"))
                 {
-                    if (err["errors"] is JsonElement value)
+                    if (errorBody["errors"] is JsonElement errors)
                     {
-                        var dictionary =
-                            System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, object>>(value.ToString());
+                        var fieldErrors =
+                            System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, object>>(errors.ToString());
                         // The loop returns on its first pass, so only the first field's first
                         // message is used and any others are dropped.
-                        foreach (var key in dictionary.Keys)
+                        foreach (var key in fieldErrors.Keys)
                         {
-                            return JsonDocument.Parse(dictionary[key].ToString())
+                            return JsonDocument.Parse(fieldErrors[key].ToString())
                                 .RootElement[0]
                                 .GetString();
                         }
@@ -274,14 +273,12 @@ namespace SYLEMEX.Mobile.Services.Implementation
 
                 if (msg.IsSuccessStatusCode)
                 {
-                    var response = new FileResponseObject
+                    return new FileResponseObject
                     {
                         IsSuccess = msg.IsSuccessStatusCode,
                         Data = await msg.Content.ReadAsByteArrayAsync(),
                         StatusCode = msg.StatusCode
                     };
-
-                    return response;
                 }
 
                 var responseObject = new FileResponseObject
@@ -303,9 +300,9 @@ namespace SYLEMEX.Mobile.Services.Implementation
                 }
                 else
                 {
-                    var erroMsg = await HandleError(msg.Content);
-                    erroMsg = string.IsNullOrWhiteSpace(erroMsg) ? AlertString.SomethingWentWrong : erroMsg;
-                    responseObject.ErrorMessage = erroMsg;
+                    var errorMsg = await HandleError(msg.Content);
+                    errorMsg = string.IsNullOrWhiteSpace(errorMsg) ? AlertString.SomethingWentWrong : errorMsg;
+                    responseObject.ErrorMessage = errorMsg;
                 }
 
                 return responseObject;
@@ -349,14 +346,12 @@ namespace SYLEMEX.Mobile.Services.Implementation
             };
 
             var response = await httpClient.PostAsync(uri, formData);
-            var responseObject = new ResponseObject
+            return new ResponseObject
             {
                 IsSuccess = response.IsSuccessStatusCode,
                 Data = await response.Content.ReadAsStringAsync(),
                 StatusCode = response.StatusCode
             };
-
-            return responseObject;
         }
 
         /// <summary>
@@ -417,14 +412,14 @@ namespace SYLEMEX.Mobile.Services.Implementation
         /// escaped, for example new { serviceId = 5 } gives ?serviceId=5; with no such property it
         /// returns an empty string.
         /// </summary>
-        static string BuildQueryString(object obj)
+        static string BuildQueryString(object queryObject)
         {
-            var properties = obj.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            var properties = queryObject.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
             var queryParams = new List<string>();
 
             foreach (var property in properties)
             {
-                var value = property.GetValue(obj);
+                var value = property.GetValue(queryObject);
                 if (value != null)
                 {
                     queryParams.Add($"{property.Name}={Uri.EscapeDataString(value.ToString())}");

@@ -70,7 +70,7 @@ namespace SYLEMEX.Mobile.Services.Implementation
             // the upload to the multi-file "files" field.
             var response = await RequestService.UploadImage($"serviceReports/{serviceId}/{type}", images);
 
-            var serviceReport = new FileUploadResult
+            var uploadResult = new FileUploadResult
             {
                 ErrorMessage = response.ErrorMessage,
                 StatusCode = response.StatusCode
@@ -80,11 +80,11 @@ namespace SYLEMEX.Mobile.Services.Implementation
             {
                 // On success the server returns the list of stored file paths as a JSON string
                 // array.
-                var dStrictObj = JsonConvert.DeserializeObject<IEnumerable<string>>(response.Data);
-                serviceReport.FilePaths = dStrictObj;
+                var filePaths = JsonConvert.DeserializeObject<IEnumerable<string>>(response.Data);
+                uploadResult.FilePaths = filePaths;
             }
 
-            return serviceReport;
+            return uploadResult;
         }
 
         public async Task<FileUploadResult> DeletePhoto(PhotoRequestModel model)
@@ -93,7 +93,7 @@ namespace SYLEMEX.Mobile.Services.Implementation
             // file paths.
             var response = await RequestService.SendRequest("serviceReports", RequestType.Delete, model);
 
-            var serviceReport = new FileUploadResult
+            var result = new FileUploadResult
             {
                 ErrorMessage = response.ErrorMessage,
                 StatusCode = response.StatusCode
@@ -101,11 +101,11 @@ namespace SYLEMEX.Mobile.Services.Implementation
 
             if (response.IsSuccess)
             {
-                var dStrictObj = JsonConvert.DeserializeObject<IEnumerable<string>>(response.Data);
-                serviceReport.FilePaths = dStrictObj;
+                var filePaths = JsonConvert.DeserializeObject<IEnumerable<string>>(response.Data);
+                result.FilePaths = filePaths;
             }
 
-            return serviceReport;
+            return result;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
         private bool _isDeleteVisible;
         private bool _isSelectedFirst = true;
         private bool _isSelectedSecond;
-        private DateTime? _selectedDates;
+        private DateTime? _selectedDate;
         private bool _isDataVisible = true;
         private bool _hasDateError;
 
@@ -99,13 +99,13 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
 
                 // With the first option selected a date is required; the return still runs the
                 // finally block, clearing IsBusy.
-                if(SelectedDates == null && IsSelectedFirst) 
+                if(SelectedDate == null && IsSelectedFirst) 
                 {
                     HasDateError = true;
                     return; // No date selection error
                 }
                 // Validate date selection
-                if (SelectedDates != null && (SelectedDates < Schedule.EarliestDate || SelectedDates > Schedule.LatestDate))
+                if (SelectedDate != null && (SelectedDate < Schedule.EarliestDate || SelectedDate > Schedule.LatestDate))
                 {
                     HasDateError = true;
                     return; // Date selection error
@@ -114,7 +114,7 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
                 HasDateError = false;
                 // Choosing the second option sends no date even if one was picked. Create is used
                 // when no confirmation exists yet, otherwise Update.
-                var response = await ScheduleService.ServiceConfirmation(_schedule.ServiceId, (IsSelectedSecond ? null : SelectedDates), Schedule.ServiceConfirmation == null ? RequestType.Post : RequestType.Put);
+                var response = await ScheduleService.ServiceConfirmation(_schedule.ServiceId, (IsSelectedSecond ? null : SelectedDate), Schedule.ServiceConfirmation == null ? RequestType.Post : RequestType.Put);
                 // Both 201 Created and 200 OK count as success, matching the create and update
                 // paths.
                 if (response.StatusCode == HttpStatusCode.Created || response.StatusCode == HttpStatusCode.OK)
@@ -181,11 +181,11 @@ namespace SYLEMEX.Mobile.ViewModels.Popup
             }
         }
 
-        public DateTime? SelectedDates
+        public DateTime? SelectedDate
         {
             // The user's pick takes precedence; until then an existing confirmation's date shows.
-            get => _selectedDates ?? Schedule?.ServiceConfirmation?.EstimatedDate;
-            set { SetProperty(ref _selectedDates, value); }
+            get => _selectedDate ?? Schedule?.ServiceConfirmation?.EstimatedDate;
+            set { SetProperty(ref _selectedDate, value); }
         }
 
         public bool IsDataVisible

@@ -3,7 +3,7 @@ using System;
 namespace SYLEMEX.Mobile.Models.ApiResponses.Service
 {
     /// <summary>
-    /// A completed service for listing; note the class name differs from the file name.
+    /// A completed service for listing.
     /// </summary>
     public class CompletedServicesModel
     {

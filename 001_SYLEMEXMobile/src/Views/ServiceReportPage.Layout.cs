@@ -63,7 +63,7 @@ namespace SYLEMEX.Mobile.Views
                 BackgroundColor = Color.FromHex("#28A745")
             };
             submitButton.SetBinding(Button.TextProperty, "SubmitOrUnSubmit");
-            submitButton.SetBinding(IsVisibleProperty, "IsVisibleUnSubmitIsVisible");
+            submitButton.SetBinding(IsVisibleProperty, "IsSubmitOrUnSubmitVisible");
             submitButton.SetBinding(Button.CommandProperty, "SubmitCommand");
             Grid.SetColumn(submitButton, 0);
             buttonsGrid.Children.Add(submitButton);
@@ -434,7 +434,7 @@ namespace SYLEMEX.Mobile.Views
 
             var detailsLayout = new StackLayout { VerticalOptions = LayoutOptions.Start };
             detailsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "ServiceReport.Details");
-            BindableLayout.SetItemTemplate(detailsLayout, new DataTemplate(new bt { parentValues = new object[] { this }, root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(detailsLayout, new DataTemplate(new QuestionTemplate { parentValues = new object[] { this }, root = this }.LoadDataTemplate));
             Grid.SetRow(detailsLayout, 0);
             questionsGrid.Children.Add(detailsLayout);
 

@@ -6,7 +6,7 @@ namespace SYLEMEX.Mobile.Views
 {
     public partial class ServiceReportPage
     {
-        private sealed partial class bt
+        private sealed partial class QuestionTemplate
         {
             internal object[] parentValues;
             internal ServiceReportPage root;

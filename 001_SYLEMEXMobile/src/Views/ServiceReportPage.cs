@@ -1,3 +1,5 @@
+using SYLEMEX.Mobile.Services;
+using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

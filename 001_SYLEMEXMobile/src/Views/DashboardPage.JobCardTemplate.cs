@@ -7,6 +7,9 @@ namespace SYLEMEX.Mobile.Views
     {
         private sealed partial class JobCardTemplate
         {
+            internal object[] parentValues;
+            internal DashboardPage root;
+
             private const string DateTimeConverterKey = "DateTimeConverter";
 
             internal object LoadDataTemplate()
