@@ -106,9 +106,9 @@ namespace SYLEMEX.Mobile.Resources {
             }
         }
         
-        internal static string FileUploadSucess {
+        internal static string FileUploadSuccess {
             get {
-                return ResourceManager.GetString("FileUploadSucess", resourceCulture);
+                return ResourceManager.GetString("FileUploadSuccess", resourceCulture);
             }
         }
         
@@ -124,9 +124,9 @@ namespace SYLEMEX.Mobile.Resources {
             }
         }
         
-        internal static string IncorecdBodyOrderSubmit {
+        internal static string IncorrectBodyOrderSubmit {
             get {
-                return ResourceManager.GetString("IncorecdBodyOrderSubmit", resourceCulture);
+                return ResourceManager.GetString("IncorrectBodyOrderSubmit", resourceCulture);
             }
         }
         
@@ -274,9 +274,9 @@ namespace SYLEMEX.Mobile.Resources {
             }
         }
         
-        internal static string ServiceReportFeatchError {
+        internal static string ServiceReportFetchError {
             get {
-                return ResourceManager.GetString("ServiceReportFeatchError", resourceCulture);
+                return ResourceManager.GetString("ServiceReportFetchError", resourceCulture);
             }
         }
         

@@ -163,7 +163,7 @@ namespace SYLEMEX.Mobile.ViewModels
             {
                 if (!OrderDetail.OrderDetail.Any() && !NoCountRequired)
                 {
-                    await Application.Current.MainPage.DisplayAlert(AlertString.Error, AlertString.IncorecdBodyOrderSubmit, AlertString.Ok);
+                    await Application.Current.MainPage.DisplayAlert(AlertString.Error, AlertString.IncorrectBodyOrderSubmit, AlertString.Ok);
                     return;
                 }
                 var response = await OrderService.Submit(new OrderSubmitModel { NoCountNeeded = NoCountRequired, OrderId = OrderHeader.OrderId, PlanogramId = OrderHeader.PlanogramId, ServiceId = _serviceId });

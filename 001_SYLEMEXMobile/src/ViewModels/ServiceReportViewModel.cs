@@ -248,7 +248,7 @@ namespace SYLEMEX.Mobile.ViewModels
             }
             if (ServiceReport.StatusCode > HttpStatusCode.OK)
             {
-                await Application.Current.MainPage.DisplayAlert(Resources.AlertString.Error, Resources.AlertString.ServiceReportFeatchError, Resources.AlertString.Ok);
+                await Application.Current.MainPage.DisplayAlert(Resources.AlertString.Error, Resources.AlertString.ServiceReportFetchError, Resources.AlertString.Ok);
                 await Application.Current.MainPage.Navigation.PopAsync(false);
             }
         }
@@ -443,7 +443,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
                     SetPhotos(result.FilePaths);
-                    await Application.Current.MainPage.DisplayAlert(Resources.AlertString.Success, Resources.AlertString.FileUploadSucess, Resources.AlertString.Ok);
+                    await Application.Current.MainPage.DisplayAlert(Resources.AlertString.Success, Resources.AlertString.FileUploadSuccess, Resources.AlertString.Ok);
                 }
                 else
                 {
