@@ -64,7 +64,7 @@ namespace SYLEMEX.Mobile.Views
             }
         }
 
-        private async void NewMiscCharge_OnItemSelected(object sender, EventArgs eventArgs)
+        private async void NewMiscCharge_OnClicked(object sender, EventArgs eventArgs)
         {
 
             MiscChargeEditPage nextPage = new MiscChargeEditPage();

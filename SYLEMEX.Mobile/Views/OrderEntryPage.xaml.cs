@@ -28,7 +28,7 @@ namespace SYLEMEX.Mobile.Views
             }
         }
 
-        private async void ScanButton(object sender, EventArgs e)
+        private async void ScanButton_Clicked(object sender, EventArgs e)
         {
             
             // The scanner popup gets the UPC label and delete checkbox themselves, not the view
