@@ -78,7 +78,7 @@ namespace SYLEMEX.Mobile.Converters
                 var signStr = sign == 1 ? "" : "-";
                 return signStr + hourPartStr + ":" + minutePartStr;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return null;
             }

@@ -20,8 +20,6 @@ namespace SYLEMEX.Mobile.ViewModels
         public Command DownloadCommand;
         private IEnumerable<Folder> _folders;
         private IEnumerable<File> _files;
-        private bool _areFoldersVisible;
-        private bool _areFilesVisible;
 
         public IFileManagementService FileManagementService => DependencyService.Get<IFileManagementService>();
         public IEnumerable<Folder> Folders { get => _folders; set => SetProperty(ref _folders, value); }

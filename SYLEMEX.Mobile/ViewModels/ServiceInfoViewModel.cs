@@ -137,7 +137,7 @@ namespace SYLEMEX.Mobile.ViewModels
                 }
                 else
                 {
-                    if (Schedule.ServiceConfirmation.EstimatedDate.HasValue == false)
+                    if (!Schedule.ServiceConfirmation.EstimatedDate.HasValue)
                     {
                         ServiceConfirmation = "No Date";
                     }

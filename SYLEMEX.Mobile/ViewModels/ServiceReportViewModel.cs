@@ -565,7 +565,7 @@ namespace SYLEMEX.Mobile.ViewModels
             {
                 return;
             }
-            IsSubmitOrUnSubmitVisible = SubmitOrUnSubmit == "UnSubmit" && !Mobile.Helpers.RoleHelper.IsInRole(new string[] { "Admin", "AccountManager" }) ? false : true;
+            IsSubmitOrUnSubmitVisible = SubmitOrUnSubmit != "UnSubmit" || RoleHelper.IsInRole(new string[] { "Admin", "AccountManager" });
         }
 
         /// <summary>
